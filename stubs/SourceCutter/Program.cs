@@ -1,0 +1,1 @@
+namespace SourceCutter { class Program { static void Main() {} } }
