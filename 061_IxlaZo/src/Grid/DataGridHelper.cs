@@ -5,7 +5,6 @@ namespace IxlaZo.Grid
 	using System.Drawing;
 	using System.Reflection;
 	using System.Collections;
-	using IxlaZo.Data;
 	using IxlaZo.Common;
 
 	public class DataGridHelper

@@ -2,7 +2,6 @@ namespace IxlaZo.Grid
 {
 	using System;
 	using System.Windows.Forms;
-	using IxlaZo.Data;
 	using IxlaZo.Windows;
 	using IxlaZo.Common;
 

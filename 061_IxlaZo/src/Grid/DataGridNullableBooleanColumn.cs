@@ -3,7 +3,6 @@ namespace IxlaZo.Grid
 	using System;
 	using System.Windows.Forms;
 	using System.Drawing;
-	using IxlaZo.Data;
 	using IxlaZo.Common;
 
 	/// <summary>

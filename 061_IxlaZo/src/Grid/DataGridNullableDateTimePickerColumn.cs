@@ -3,7 +3,6 @@ namespace IxlaZo.Grid
 	using System;
 	using System.Drawing;
 	using System.Windows.Forms;
-	using IxlaZo.Data;
 	using IxlaZo.Windows;
 	using IxlaZo.Common;
 

@@ -2,7 +2,6 @@ namespace IxlaZo.Grid
 {
 	using System;
 	using System.Windows.Forms;
-	using IxlaZo.Data;
 
 	/// <summary>
 	/// Text column that accepts only digit keys, backspace and at most one decimal point.

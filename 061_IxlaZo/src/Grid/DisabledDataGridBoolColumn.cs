@@ -4,7 +4,6 @@ namespace IxlaZo.Grid
 	using System.Windows.Forms;
 	using System.Drawing;
 	using System.Data;
-	using IxlaZo.Data;
 	using IxlaZo.Common;
 	
 	/// <summary>
