@@ -420,14 +420,15 @@ namespace IxlaZo.Sql {
 
 		public static void AddNullableByteToCommand(MySqlCommand mySqlCommand, string paramName, NullableByte val) {
 			if (val == null) {
-				// Both branches set the Byte type explicitly, so a null value is sent as a
-				// byte-typed parameter just like a present one.
-				MySqlParameter param = new MySqlParameter(paramName, MySqlDbType.Byte);
+				// Both branches set the UByte type explicitly, so a null value is sent as a
+				// byte-typed parameter just like a present one. UByte is unsigned like byte;
+				// MySqlDbType.Byte is signed and overflows above 127.
+				MySqlParameter param = new MySqlParameter(paramName, MySqlDbType.UByte);
 				param.Value = DBNull.Value;
 				mySqlCommand.Parameters.Add(param);
 			}
 			else {
-				MySqlParameter param = new MySqlParameter(paramName, MySqlDbType.Byte);
+				MySqlParameter param = new MySqlParameter(paramName, MySqlDbType.UByte);
 				param.Value = val.Value;
 				mySqlCommand.Parameters.Add(param);
 			}
