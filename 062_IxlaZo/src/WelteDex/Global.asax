@@ -1,0 +1,1 @@
+<%@ Application Inherits="WelteDex.Global" Language="C#" %>
