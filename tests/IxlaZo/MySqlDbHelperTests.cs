@@ -10,7 +10,7 @@ namespace IxlaZo.Tests
 	/// Runs against the MariaDB on this machine; IXLAZO_MYSQL overrides the connection string.
 	/// Each test works in its own temporary table, dropped with its unpooled connection.
 	/// MySql.Data 6.9 reads every collation id at connect, so MariaDB 10.10+ needs
-	/// old_mode NO_NULL_COLLATION_IDS (set globally by the CI script).
+	/// old_mode NO_NULL_COLLATION_IDS, set globally before the tests run.
 	/// </summary>
 	public class MySqlDbHelperTests : IDisposable
 	{
