@@ -120,6 +120,38 @@ namespace IxlaZo.Tests
 		}
 
 		[Fact]
+		public void DateColumnsFormatValues()
+		{
+			DataGridNullableDateTimePickerColumn due = new DataGridNullableDateTimePickerColumn { MappingName = "Due", IRazorNullableType = CommonTypes.NULLABLE_DATE };
+			DataGridDateTimePickerColumn when = new DataGridDateTimePickerColumn { MappingName = "When" };
+			((Row)rows[0]).Due = new NullableDate(new DateTime(2004, 12, 8));
+			((Row)rows[0]).When = new DateTime(2005, 1, 2);
+			Bind(due, when);
+			Assert.Equal("12/08/2004", Value(due, 0));
+			Assert.Null(Value(due, 1));
+			Assert.Equal("01/02/2005", Value(when, 0));
+			DataGridHelper.MaximizeColumnWidths(grid, "ArrayList");
+			int editable = due.Width;
+			due.Disabled = true;
+			DataGridHelper.MaximizeColumnWidth(grid, "ArrayList", "Due");
+			Assert.Equal(editable - 20, due.Width);
+		}
+
+		[Fact]
+		public void ButtonColumnPassesClickedRowAndShowsSummary()
+		{
+			DataGridButtonColumn name = new DataGridButtonColumn { MappingName = "Name" };
+			((Row)rows[0]).Name = "first line\nsecond line";
+			Bind(name);
+			name.Click += (item, sender, e) => ((Row)item).Name = "clicked";
+			grid.CurrentCell = new DataGridCell(1, 0);
+			grid.CurrentCell = new DataGridCell(0, 0);
+			Assert.Equal("first line...", name.SummaryButton.Text);
+			name.SummaryButton.PerformClick();
+			Assert.Equal("clicked", name.SummaryButton.SummaryText);
+		}
+
+		[Fact]
 		public void HelperReadsFieldsAndFitsColumns()
 		{
 			DataGridTextBoxColumn name = new DataGridTextBoxColumn { MappingName = "Name", HeaderText = "N" };

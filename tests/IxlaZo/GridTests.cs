@@ -17,6 +17,8 @@ namespace IxlaZo.Tests
 		public NullableInt Count { get; set; }
 		public int Code { get; set; }
 		public NullableBoolean Flag { get; set; }
+		public NullableDate Due { get; set; }
+		public DateTime When { get; set; }
 	}
 
 	public class RowList : ArrayList, IValidatedList
