@@ -32,7 +32,6 @@ namespace IxlaZo.Validation
 		public bool IsValid
 		{
 			get { return isValid; }
-			set { isValid = value; }
 		}
 
 		public void Validate()
