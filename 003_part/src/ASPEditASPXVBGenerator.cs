@@ -7,7 +7,6 @@ using System.Text;
 using SourceCutter;
 using SourceCutter.Generators;
 using SourceCutter.Models;
-using SourceCutter.Models.DBHelpers;
 
 public class ASPEditASPXVBGenerator: IAspUserInterfaceCodeGenerator
 {

@@ -17,7 +17,7 @@ public class ASPProjectItemGenerator : IAspProjectItemGenerator
 			writer.Write(@"<%@ Control Language=""");
 			// Any language other than VBasic is written as c#, so the directive's Language
 			// attribute only takes these two values.
-			writer.Write(projectItem.ProgrammingLanguage.Id == ProgrammingLanguages.VBasic ? "vb" : "c#");
+			writer.Write(projectItem.ProgrammingLanguage.Id == ProgrammingLanguages.VisualBasicDotNet ? "vb" : "c#");
 			writer.Write(@""" AutoEventWireup=""false"" Codebehind=""");
 			writer.Write(projectItem.ClassName);
 			writer.Write(".ascx.");

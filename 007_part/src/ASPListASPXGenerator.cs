@@ -17,7 +17,7 @@ public class ASPListASPXGenerator:IAspUserInterfaceCodeGenerator
       {
         // VB.NET joins strings with "&" and C# with "+"; the generated data-binding expressions
         // must use the operator of the page language.
-        string concatenation = model.ProgrammingLanguage.Id == ProgrammingLanguages.VBNet? "&" : "+";
+        string concatenation = model.ProgrammingLanguage.Id == ProgrammingLanguages.VisualBasicDotNet? "&" : "+";
         StringBuilder addedNames = new StringBuilder();   
         bool emptyList = true;
         sw.Write("<%@ Control Language=\"");      
@@ -76,7 +76,7 @@ public class ASPListASPXGenerator:IAspUserInterfaceCodeGenerator
 		  // The lookup cast differs by language: CType in VB.NET and a parenthesised cast in C#.
 		  // The generated call depends on a Get<LookupClass><TextField> method on the code-behind
 		  // class.
-		  if(model.ProgrammingLanguage.Id == ProgrammingLanguages.VBNet)
+		  if(model.ProgrammingLanguage.Id == ProgrammingLanguages.VisualBasicDotNet)
 		  {  						
 		  	sw.Write("								<%# Get");	  
 			sw.Write(tableColumn.Lookup.Model.ClassName + tableColumn.LookupTextField);			

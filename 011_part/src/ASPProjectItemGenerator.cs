@@ -10,7 +10,7 @@ public class ASPProjectItemGenerator : SourceCutter.Generators.IAspProjectItemGe
 		StreamWriter output = new StreamWriter(outputFilePath);
 		try {
 		output.Write("<%@ Control Language=\"");
-		output.Write(projectItem.ProgrammingLanguage.Id == ProgrammingLanguages.VisualBasic ? "vb" : "c#");
+		output.Write(projectItem.ProgrammingLanguage.Id == ProgrammingLanguages.VisualBasicDotNet ? "vb" : "c#");
 		output.Write("\" AutoEventWireup=\"false\" Codebehind=\"");
 		output.Write(projectItem.ClassName);
 		output.Write(".");

@@ -23,7 +23,7 @@ output.Write(@"");
 // it uses Codebehind, AutoEventWireup false and a lowercase language name.
 if ( project.IsMasterPageUsed) {
 output.Write(@"<%@ Page Language=""");
-output.Write(model.ProgrammingLanguage.Id==ProgrammingLanguages.VisualBasic ? "VB" : "C#");
+output.Write(model.ProgrammingLanguage.Id==ProgrammingLanguages.VisualBasicDotNet ? "VB" : "C#");
 output.Write(@""" MasterPageFile=""");
 output.Write(project.DotNetProjectSettings.MasterPage);
 output.Write(@".master"" AutoEventWireup=""true"" CodeFile=""");
@@ -42,7 +42,7 @@ output.Write(project.DotNetProjectSettings.MasterPage);
 output.WriteLine(@""" Runat=""Server"">");
 } else {
 output.Write(@"<%@ Page Language=""");
-output.Write(model.ProgrammingLanguage.Id==ProgrammingLanguages.VisualBasic ? "vb" : "c#");
+output.Write(model.ProgrammingLanguage.Id==ProgrammingLanguages.VisualBasicDotNet ? "vb" : "c#");
 output.Write(@""" AutoEventWireup=""false"" Codebehind=""");
 output.Write(asp.SearchWebPageName);
 output.Write(@".aspx.");
@@ -88,7 +88,7 @@ output.WriteLine(@"		</td>
 foreach(TableColumn c in model.Table.Columns) {
 	// Columns whose search type is NotSearched get no markup at all; hidden searchable columns are
 	// skipped here too, so neither gets a label, field or validator.
-	if ( c.SearchTypeId != SearchTypes.NotSearched ) {
+	if ( c.SearchTypeId != SearchType.NoSearch ) {
 		string searchLanguageType = c.SearchLanguageDataType;
 		string compareValidatorType = null;
 

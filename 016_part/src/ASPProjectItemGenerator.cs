@@ -23,7 +23,7 @@ public class ASPProjectItemGenerator : IAspProjectItemGenerator
 sw.Write("<%@ Master Language=\"");
 // Any language other than Visual Basic is written as C#, and the CodeFile extension below comes
 // from the same language object, so the two stay consistent.
-sw.Write( (  projectItem.ProgrammingLanguage.Id==ProgrammingLanguages.VisualBasic)?"VB":"C#" );
+sw.Write( (  projectItem.ProgrammingLanguage.Id==ProgrammingLanguages.VisualBasicDotNet)?"VB":"C#" );
 sw.Write("\" AutoEventWireup=\"true\" CodeFile=\"");
 sw.Write( projectItem.ClassNameNoExtension  );
 sw.Write(".master.");

@@ -155,14 +155,14 @@ public class CollectionCodeGenerator : IModelCodeGenerator
 
 			// Emits one parameterless SortX method per model property, each sorting ascending by
 			// that property name; a model with no properties gets only the general Sort overloads.
-			for ( int propertyCount = 0; propertyCount < model.Properties.Count; ++propertyCount )			
+			for ( int propertyCount = 0; propertyCount < model.Table.Columns.Count; ++propertyCount )			
 			{
-				PropertyDefinition property = (PropertyDefinition) model.Properties[ propertyCount ];
+				TableColumn property = model.Table.Columns[ propertyCount ];
                 // WriteLine with a format string treats braces as placeholders, so literal braces
                 // in these lines must stay in the separate plain WriteLine calls.
-                sw.WriteLine("		public void Sort{0}()", property.Name);
+                sw.WriteLine("		public void Sort{0}()", property.CodePropertyName);
                 sw.WriteLine("		{");
-                sw.WriteLine("            Sort(\"{0}\");", property.Name);
+                sw.WriteLine("            Sort(\"{0}\");", property.CodePropertyName);
                 sw.WriteLine("        }");
                 sw.WriteLine("");
 			}

@@ -11,7 +11,7 @@ public class ASPProjectItemGenerator : IAspProjectItemGenerator
 		// reading after opening would find it empty and lose them.
 		app.ExistingUserCodeSections = FileHelper.GetUserCodeSections(outputFilePath, projectItem.ProgrammingLanguage);
 
-		bool isVb = projectItem.ProgrammingLanguage.Id == ProgrammingLanguages.VB;
+		bool isVb = projectItem.ProgrammingLanguage.Id == ProgrammingLanguages.VisualBasicDotNet;
 		string fullClassName = NameHelper.getFullClassName(project.DefaultNamespace, projectItem.Namespace, null);
 
 		using (StreamWriter writer = new StreamWriter(outputFilePath))

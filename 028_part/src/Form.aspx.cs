@@ -18,7 +18,7 @@ public class ASPEditASPXGenerator : IAspUserInterfaceCodeGenerator
 
 		using (StreamWriter writer = new StreamWriter(outputFilePath))
 		{
-			bool isVisualBasic = model.ProgrammingLanguage.Id == ProgrammingLanguages.VisualBasic;
+			bool isVisualBasic = model.ProgrammingLanguage.Id == ProgrammingLanguages.VisualBasicDotNet;
 			string fullClassName = NameHelper.getFullClassName(project.DefaultNamespace, asp.AddEditNamespace, asp.AddEditWebPageName);
 			string displayName = NameHelper.convertCodeNameToDisplayLabelName(model.ClassName);
 

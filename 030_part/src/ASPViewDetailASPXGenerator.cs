@@ -12,7 +12,7 @@ public class ASPViewDetailASPXGenerator : SourceCutter.Generators.IAspUserInterf
         {
             string fullClassName = NameHelper.getFullClassName(project.DefaultNamespace, asp.ReadOnlyNamespace, asp.ReadOnlyWebPageName);
             string displayName = NameHelper.convertCodeNameToDisplayLabelName(model.ClassName);
-            bool isVb = model.ProgrammingLanguage.Id == ProgrammingLanguages.VB;
+            bool isVb = model.ProgrammingLanguage.Id == ProgrammingLanguages.VisualBasicDotNet;
 
             // With a master page the page uses CodeFile and AutoEventWireup true, and the markup
             // is wrapped in an asp:Content block. Without one it uses Codebehind and

@@ -2,7 +2,6 @@ using System.IO;
 using SourceCutter;
 using SourceCutter.Generators;
 using SourceCutter.Models;
-using SourceCutter.Queries;
 
 public class DictionaryCodeGenerator : IModelCodeGenerator {
 

@@ -75,7 +75,7 @@ public class JSPProjectItemGenerator : IJspProjectItemGenerator
                 }
 
                 JsfParams jsf = tbl.Jsf;
-                Model model = tbl.Model;
+                ModelParams model = tbl.Model;
 
                 if (jsf.IncludeList == true)
                 {

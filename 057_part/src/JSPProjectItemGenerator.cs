@@ -1,7 +1,6 @@
 using SourceCutter;
 using SourceCutter.Generators;
 using SourceCutter.Models;
-using SourceCutter.Execution;
 using System.IO;
 
 public class JSPProjectItemGenerator: IJspProjectItemGenerator

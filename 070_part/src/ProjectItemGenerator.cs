@@ -4,7 +4,6 @@
     using SourceCutter;
     using SourceCutter.Generators;
     using SourceCutter.Models;
-    using SourceCutter.Models.Collections;
  
     /// <summary>
     /// Writes the Visual Basic source for the main MDI parent form, with a File menu, a Data menu
