@@ -29,13 +29,12 @@ namespace SourceCutter.Models
 	{
 		public const int NoSearch = 0;
 
-		// Ids: 1 equals, 2 starts with, 3 contains (the value is wrapped in '%'), 4 greater than,
-		// 5 less than, 6 greater or equal, 7 less or equal, 8 not equal.
+		// Ids: 0 not searched, 3 contains (the plug-ins wrap the value in '%'), 4 greater than,
+		// 5 less than, 6 greater or equal, 7 less or equal, 8 not equal, any other equals.
 		public static string GetDatabaseOperand(int searchTypeId)
 		{
 			switch (searchTypeId)
 			{
-				case 2:
 				case 3:
 					return "LIKE";
 				case 4:
