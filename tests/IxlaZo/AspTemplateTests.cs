@@ -7,7 +7,7 @@ using Xunit;
 namespace IxlaZo.Tests
 {
 	/// <summary>
-	/// Serves pages built on AspTemplate from a small application in a temporary folder, in an
+	/// Serves pages built on AspTemplate from a small application beside the tests, in an
 	/// ASP.NET host of its own.
 	/// </summary>
 	public class AspTemplateTests
@@ -24,7 +24,9 @@ namespace IxlaZo.Tests
 
 		private static readonly Lazy<Host> host = new Lazy<Host>(delegate
 		{
-			string app = Path.Combine(Path.GetTempPath(), "ixlazo-web-" + Guid.NewGuid().ToString("N"));
+			string app = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ixlazo-web");
+			if (Directory.Exists(app))
+				Directory.Delete(app, true);
 			Directory.CreateDirectory(Path.Combine(app, "bin"));
 			Directory.CreateDirectory(Path.Combine(app, "templates"));
 			File.Copy(typeof(Host).Assembly.Location, Path.Combine(app, "bin", Path.GetFileName(typeof(Host).Assembly.Location)));

@@ -107,6 +107,17 @@ namespace IxlaZo.Tests
 		}
 
 		[Fact]
+		public void FailedAddFromMenuShowsTheError()
+		{
+			grid.AddItem += e => { throw new InvalidOperationException("no add"); };
+			using (DialogAnswer answer = new DialogAnswer(DialogResult.OK))
+			{
+				grid.ContextMenu.MenuItems[1].PerformClick();
+				Assert.StartsWith("Error Adding Item|no add|", Assert.Single(answer.Seen));
+			}
+		}
+
+		[Fact]
 		public void ShowAddRowSwitchesValidatedList()
 		{
 			grid.ShowAddRow(false);
