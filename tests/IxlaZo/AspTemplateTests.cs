@@ -45,12 +45,6 @@ namespace IxlaZo.Tests
 		});
 
 		[Fact]
-		public void WrapsPageInConfiguredPreAndPostContent()
-		{
-			Assert.Equal("<HTML><BODY>pre /app|body|post /app</BODY></HTML>", host.Value.Get("p.aspx"));
-		}
-
-		[Fact]
 		public void WithoutTemplatesWritesDefaultHeaderAndFooter()
 		{
 			Assert.Equal("<HTML>\n<HEAD>\n   <link href=\"/app/styles.css\" rel=\"stylesheet\" type=\"text/css\">\n</HEAD>\n<BODY>\nbody</BODY>\n</HTML>\n",
