@@ -32,11 +32,11 @@ public class ASPSearchASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerator
 			//Loop over the Using statements from the data dictionary for the imports and build a hash table so each is only imported once
 			Hashtable usingStatementsLookup = new Hashtable();
 			String usingStatement = null;
-			if(asp.AddEditNamespace != null)
+			if(asp.SearchNamespace != null)
 			{
-				// The add/edit namespace is only registered as already seen, never written, so a
+				// The page's own namespace is only registered as already seen, never written, so a
 				// model or DAO namespace equal to it gets no using line here.
-				usingStatementsLookup.Add(asp.AddEditNamespace, asp.AddEditNamespace);
+				usingStatementsLookup.Add(asp.SearchNamespace, asp.SearchNamespace);
 			}
 			usingStatement = NameHelper.getFullClassName(project.DefaultNamespace, model.Namespace, null);
 

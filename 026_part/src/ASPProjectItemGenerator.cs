@@ -26,9 +26,7 @@ public class ASPProjectItemGenerator : IAspProjectItemGenerator
 				writer.Write(projectItem.ProgrammingLanguage.FileExtension);
 				writer.Write("\" Inherits=\"");
 				writer.Write(fullClassName);
-				// With a master page the class name is joined to _Default directly, with no dot,
-				// while the plain page uses "._Default".
-				writer.Write("_Default\" Title=\"");
+				writer.Write("._Default\" Title=\"");
 				writer.Write(NameHelper.convertCodeNameToDisplayLabelName(project.Name));
 				writer.WriteLine("\" %>");
 				// The placeholder ID is "cph" plus the master page name, so it must match the
