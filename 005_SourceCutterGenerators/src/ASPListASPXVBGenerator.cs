@@ -240,7 +240,7 @@ namespace SourceCutter.Generators
 				outputStream.WriteLine("			DatabaseManager dbManager = new DatabaseManager();");
 				outputStream.Write("			ICollection ");
 				outputStream.Write(COLLECTION_INSTANCE_VARIABLE_NAME);
-				outputStream.WriteLine(";");
+				outputStream.WriteLine(" = null;");
 				outputStream.WriteLine("");
 				outputStream.WriteLine("			try");
 				outputStream.WriteLine("			{");
@@ -295,7 +295,7 @@ namespace SourceCutter.Generators
 					outputStream.WriteLine(");");
 				}
 				// When the filter parameter is missing and no search runs, the collection variable
-				// is never assigned. The emitted chain has no final else in this case.
+				// keeps the null it is declared with. The emitted chain has no final else in this case.
 				if (asp.ListFilter != null)
 				{
 					if (asp.IncludeSearch)
@@ -997,7 +997,7 @@ namespace SourceCutter.Generators
 								outputStream.Write("            	((");
 								outputStream.Write(model.CollectionClass.ClassName);
 								outputStream.WriteLine(")dg" + CLASS_NAME_PLURAL + ".DataSource).Sort(sortProperty, sortDirection, ");
-								outputStream.Write("                	" + column.Lookup.Model.DictionaryClass.InstanceVariableName);
+								outputStream.Write("                	" + column.Lookup.Model.CollectionClass.InstanceVariableName + "Dictionary");
 								//This is the property of the lookup object, typically name.
 								outputStream.Write(", \"");
 								outputStream.Write(column.LookupTextField);
@@ -1006,7 +1006,7 @@ namespace SourceCutter.Generators
 							else
 							{
 								outputStream.Write("				sorter = new ClassSorter(sortProperty, sortDirection, ");
-								outputStream.Write(column.Lookup.Model.DictionaryClass.InstanceVariableName);
+								outputStream.Write(column.Lookup.Model.CollectionClass.InstanceVariableName + "Dictionary");
 								//This is the property of the lookup object, typically name.
 								outputStream.Write(", \"");
 								outputStream.Write(column.LookupTextField);

@@ -911,12 +911,12 @@ public class ASPListASPXVBGenerator : IAspUserInterfaceCodeGenerator
 				sw.Write(".DataSource, ");sw.Write(model.CollectionClass.ClassName);
 				sw.WriteLine(").Sort(sortProperty, sortDirection, _");
 
-				sw.Write("                \t");sw.Write(c.Lookup.Model.DictionaryClass.InstanceVariableName);
+				sw.Write("                \t");sw.Write(c.Lookup.Model.CollectionClass.InstanceVariableName + "Dictionary");
 				sw.Write(", \"");sw.Write(c.LookupTextField);sw.WriteLine("\")");
 						}
 						else
 						{
-				sw.Write("\t\t\t\tsorter = New ClassSorter(sortProperty, sortDirection, ");sw.Write(c.Lookup.Model.DictionaryClass.InstanceVariableName);
+				sw.Write("\t\t\t\tsorter = New ClassSorter(sortProperty, sortDirection, ");sw.Write(c.Lookup.Model.CollectionClass.InstanceVariableName + "Dictionary");
 				sw.Write(", \"");sw.Write(c.LookupTextField);sw.WriteLine("\")");
 						}
 						isFirstCondition = false;
