@@ -164,6 +164,12 @@ public class JSFListBeanCodeGenerator : SourceCutter.Generators.IJsfUserInterfac
 			foreach (TableColumn column in model.Table.Columns) {
 				string type = column.LanguageDataType;
 
+				// The list filter column and its parameter constant, read by the filter branch in loadData.
+				if (column.Name == jsf.ListFilter) {
+					col = column;
+					sw.WriteLine("	public final static String " + NameHelper.convertCodeNameToConstantName(column.CodeVariableName) + "_PARAM = \"" + column.CodeVariableName + "\";");
+				}
+
 				// Add a dictionary map for lookup fields
 				if (column.Lookup != null && column.IsInList) {
 					// This field, the dictionary load in loadData and the accessor near the end
