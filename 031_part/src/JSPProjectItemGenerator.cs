@@ -23,7 +23,7 @@ public class JSPProjectItemGenerator : IJspProjectItemGenerator
       ((TextWriter) streamWriter).WriteLine("<f:subview id=\"postcontent\">");
       ((TextWriter) streamWriter).WriteLine("");
       ((TextWriter) streamWriter).WriteLine("\t\t\t\t\t\t<!-- End Content -->");
-      ((TextWriter) streamWriter).WriteLine("\t\t\t\t\t\t<td>");
+      ((TextWriter) streamWriter).WriteLine("\t\t\t\t\t\t</td>");
       ((TextWriter) streamWriter).WriteLine("\t\t\t\t\t</tr>");
       ((TextWriter) streamWriter).WriteLine("\t\t\t\t</table>");
       ((TextWriter) streamWriter).WriteLine("\t\t\t</td>");

@@ -565,8 +565,9 @@ public class JSFListBeanCodeGenerator : SourceCutter.Generators.IJsfUserInterfac
 					sw.Write(column.Lookup.Model.ClassName);
 					sw.WriteLine(".");
 					sw.WriteLine("	 */");
+					// The list page reads this map as the lookup collection name plus "Map".
 					sw.Write("	public Map get");
-					sw.Write(column.Lookup.Model.ClassNamePlural);
+					sw.Write(NameHelper.makeFirstLetterUpper(column.Lookup.Model.CollectionClass.InstanceVariableName));
 					sw.WriteLine("Map() {");
 					sw.Write("		return ");
 					sw.Write(column.Lookup.Model.DictionaryClass.InstanceVariableName);
