@@ -53,6 +53,12 @@ namespace SourceCutter
 				lookup.Key.Lookup = project.TableConfigurations.Find(c => c.Table.Name == lookup.Value);
 				if (lookup.Key.LookupValueField == null)
 					lookup.Key.LookupValueField = lookup.Key.Lookup.Table.PrimaryKeyProperty;
+				// Java pages and beans name bean properties in lower camel case ("categoryName").
+				if (language.Id == ProgrammingLanguages.Java)
+				{
+					lookup.Key.LookupValueField = NameHelper.convertDbNameToCodeName(lookup.Key.LookupValueField, true);
+					lookup.Key.LookupTextField = NameHelper.convertDbNameToCodeName(lookup.Key.LookupTextField, true);
+				}
 			}
 			return project;
 		}
@@ -111,8 +117,8 @@ namespace SourceCutter
 			dao.InstanceVariableName = dao.InstanceVariableName ?? model.InstanceVariableName + "Dao";
 			if (config.Jsp != null)
 			{
-				// The command factory loads <DefaultCommandNamespace>.<Capitalised area>Command.
-				config.Jsp.CommandClassName = config.Jsp.CommandClassName ?? NameHelper.makeFirstLetterUpper(model.InstanceVariableName + "Area") + "Command";
+				// The command factory drops "Area" from the area and loads <DefaultCommandNamespace>.<Capitalised rest>Command.
+				config.Jsp.CommandClassName = config.Jsp.CommandClassName ?? NameHelper.makeFirstLetterUpper(model.InstanceVariableName) + "Command";
 				config.Jsp.CommandNamespace = config.Jsp.CommandNamespace ?? project.DefaultCommandNamespace;
 			}
 			return config;
