@@ -54,7 +54,7 @@ public class ModelCodeGenerator : IModelCodeGenerator
 	
 			sw.Write("\t\tStructure ");
 			sw.Write(model.ClassName);
-			sw.WriteLine("Data");
+			sw.WriteLine("Values");
 			foreach(TableColumn column in model.Table.Columns)
 			{
 				sw.Write("\t\t\tFriend ");
@@ -69,11 +69,11 @@ public class ModelCodeGenerator : IModelCodeGenerator
 			sw.Write(model.InstanceVariableName);
 			sw.Write("Data As ");
 			sw.Write(model.ClassName);
-			sw.WriteLine("Data");
+			sw.WriteLine("Values");
 
 			sw.Write("\t\tPrivate backupData As ");
 			sw.Write(model.ClassName);
-			sw.WriteLine("Data");
+			sw.WriteLine("Values");
 
 			sw.WriteLine("\t\tPrivate inTransaction As Boolean = False");
 			sw.WriteLine("");
@@ -83,7 +83,7 @@ public class ModelCodeGenerator : IModelCodeGenerator
 			sw.Write(model.InstanceVariableName);
 			sw.Write("Data = New ");
 			sw.Write(model.ClassName);
-			sw.WriteLine("Data");
+			sw.WriteLine("Values");
 			sw.WriteLine("\t\tEnd Sub");
 	
 			if(!model.Table.IsSingleFieldKey)
@@ -94,7 +94,7 @@ public class ModelCodeGenerator : IModelCodeGenerator
 				sw.Write(model.InstanceVariableName);
 				sw.Write("Data = New ");
 				sw.Write(model.ClassName);
-				sw.WriteLine("Data");
+				sw.WriteLine("Values");
 				sw.WriteLine("\t\t\tDim params() As String");
 				// The generated constructor splits on the same delimiter CombinedKey joins with,
 				// so a key part whose text contains "_" shifts every later part and breaks the
@@ -213,7 +213,7 @@ public class ModelCodeGenerator : IModelCodeGenerator
 			sw.WriteLine("\t\t\tIf inTransaction Then");
 			sw.Write("\t\t\t\tbackupData = New ");
 			sw.Write(model.ClassName);
-			sw.WriteLine("Data");
+			sw.WriteLine("Values");
 			sw.WriteLine("\t\t\t\tinTransaction = False");
 			sw.WriteLine("\t\t\tEnd If");
 			sw.WriteLine("        \tEnd Sub");

@@ -18,7 +18,7 @@ namespace Tests.Generators
 		[InlineData("037", "Order_Detail", ".java", "package Northwind.Models;", "public class OrderDetail {", "private String lineNo;", "public int getOrderID() {",
 			"orderID = Integer.parseInt(tokenizer.nextToken());", "lineNo = tokenizer.nextToken();", "return orderID + KEY_DELIMITER + lineNo;")]
 		[InlineData("066", "Order_Detail", ".vb", "Namespace Models", "Public Class OrderDetail", "Friend lineNo As String", "Public Property Discount() As Double",
-			"Me.orderDetailData.orderID = CType(params(0), Integer)", "Return Me.orderDetailData.orderID.ToString() & KEY_DELIMITER & Me.orderDetailData.lineNo.ToString()")]
+			"Private orderDetailData As OrderDetailValues", "Me.orderDetailData.orderID = CType(params(0), Integer)", "Return Me.orderDetailData.orderID.ToString() & KEY_DELIMITER & Me.orderDetailData.lineNo.ToString()")]
 		[InlineData("020", "Product", ".cs", "public class ProductCollection : CollectionBase", "public Product this[ int index ]", "public int Add( Product value )",
 			"if ( !(value is Northwind.Models.Product) )", "public void SortUnitPrice()", "Sort(\"UnitPrice\");")]
 		[InlineData("033", "Product", ".java", "public class ProductCollection extends AbstractCollection {", "public boolean add(Product product) {")]
