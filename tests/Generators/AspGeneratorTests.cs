@@ -97,14 +97,7 @@ namespace Tests.Generators
 		[InlineData("025", "Site.master", ".vb", "Partial Class Site", "Inherits System.Web.UI.MasterPage")]
 		public void WritesFile(string folder, string item, string extension, params string[] lines)
 		{
-			string code = GeneratorHarness.Generate(folder, item, extension);
-			foreach (string line in lines)
-			{
-				if (line.StartsWith("!"))
-					Assert.DoesNotContain(line.Substring(1), code);
-				else
-					Assert.Contains(line, code);
-			}
+			GeneratorHarness.AssertWrites(folder, item, extension, lines);
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Xunit;
 
 namespace Tests.Generators
 {
@@ -34,6 +35,19 @@ namespace Tests.Generators
 			finally
 			{
 				File.Delete(output);
+			}
+		}
+
+		// Each line must stand in the output; a line starting with "!" must not.
+		public static void AssertWrites(string number, string item, string extension, string[] lines)
+		{
+			string code = Generate(number, item, extension);
+			foreach (string line in lines)
+			{
+				if (line.StartsWith("!"))
+					Assert.DoesNotContain(line.Substring(1), code);
+				else
+					Assert.Contains(line, code);
 			}
 		}
 	}

@@ -66,14 +66,7 @@ namespace Tests.Generators
 		[InlineData("057", "footer.jsp", ".jsp", "<!-- End Content -->", "</body>", "</html>")]
 		public void WritesPageBeanOrItem(string folder, string item, string extension, params string[] lines)
 		{
-			string code = GeneratorHarness.Generate(folder, item, extension);
-			foreach (string line in lines)
-			{
-				if (line.StartsWith("!"))
-					Assert.DoesNotContain(line.Substring(1), code);
-				else
-					Assert.Contains(line, code);
-			}
+			GeneratorHarness.AssertWrites(folder, item, extension, lines);
 		}
 	}
 }
