@@ -117,6 +117,8 @@ namespace IxlaZo.Tests
 			Assert.Equal(false, Value(flag, 1));
 			Assert.Equal(true, Value(disabled, 0));
 			Assert.Equal(false, Value(disabled, 1));
+			grid[1, 0] = true;
+			Assert.Equal(new NullableBoolean(true), ((Row)rows[1]).Flag);
 		}
 
 		[Fact]

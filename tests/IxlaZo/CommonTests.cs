@@ -141,6 +141,7 @@ namespace IxlaZo.Tests
 		public int Age { get; set; }
 		public Person Boss { get; set; }
 		public int Code { get; set; }
+		public NullableInt32 Key { get; set; }
 		public string ReadOnly { get { return "r"; } }
 	}
 
@@ -187,9 +188,11 @@ namespace IxlaZo.Tests
 		public void SortsByLookedUpProperty()
 		{
 			Hashtable lookup = new Hashtable { { 1, new Person { Name = "zed" } }, { 2, new Person { Name = "amy" } } };
-			ArrayList list = new ArrayList { new Person { Name = "one", Code = 1 }, new Person { Name = "none", Code = 9 }, new Person { Name = "two", Code = 2 } };
+			ArrayList list = new ArrayList { new Person { Name = "one", Code = 1, Key = new NullableInt32(1) }, new Person { Name = "none", Code = 9 }, new Person { Name = "two", Code = 2, Key = new NullableInt32(2) } };
 			list.Sort(new ClassSorter("Code", ListSortDirection.Ascending, lookup, "Name"));
 			Assert.Equal("none two one", Names(list));
+			list.Sort(new ClassSorter("Key", ListSortDirection.Descending, lookup, "Name"));
+			Assert.Equal("one two none", Names(list));
 		}
 	}
 

@@ -21,7 +21,7 @@ namespace IxlaZo.Tests
 		public DateTime When { get; set; }
 	}
 
-	public class RowList : ArrayList, IValidatedList
+	public class RowList : BindingList<Row>, IValidatedList
 	{
 		public bool AllowNew = true;
 		public void SetAllowNew(bool value) { AllowNew = value; }
@@ -65,6 +65,15 @@ namespace IxlaZo.Tests
 			Assert.True(grid.AddRowItem());
 			Assert.Equal(3, ((IList)grid.DataSource).Count);
 			Assert.Equal(new[] { "changing a 0 False", "edit a 0", "add" }, events);
+
+			// A row that the list adds is new until its first save, then deleted through RowDeleting.
+			rows.AddNew().Name = "n";
+			grid.CurrentRowIndex = 3;
+			events.Clear();
+			grid.SaveCurrentRow();
+			grid.PromptOnDelete = false;
+			grid.DeleteRowItem();
+			Assert.Equal(new[] { "changing n 3 True", "deleting n" }, events);
 		}
 
 		[Fact]

@@ -125,8 +125,13 @@ namespace IxlaZo.Common
 						object lookupX, lookupY;
 						lookupX = null;
 						lookupY = null;
-						// A key missing from the table yields null, which the nested sorter treats
-						// as a null item.
+						// Razor nullables are unwrapped so that the native value matches the table's
+						// keys. A key missing from the table yields null, which the nested sorter
+						// treats as a null item.
+						if (comparableX is IRazorNullable)
+							comparableX = (IComparable)((IRazorNullable)comparableX).GetValue();
+						if (comparableY is IRazorNullable)
+							comparableY = (IComparable)((IRazorNullable)comparableY).GetValue();
 						if (lookupValues.Contains(comparableX))
 							lookupX = lookupValues[comparableX];
 						if (lookupValues.Contains(comparableY))

@@ -27,7 +27,9 @@ namespace IxlaZo.Grid
 			else
 				nb = new NullableBoolean((bool) this.NullValue);
 
-			base.SetColumnValueAtRow (source, rowNum, nb);
+			// DataGridBoolColumn would pass on only true, false or DBNull, so the row's property is
+			// set here.
+			this.PropertyDescriptor.SetValue(source.List[rowNum], nb);
 		}
 
 		protected override void Edit(CurrencyManager source, int rowNum, Rectangle bounds, bool readOnly, string instantText, bool cellIsVisible)

@@ -167,9 +167,15 @@ namespace IxlaZo.Grid
         {
             base.OnDataSourceChanged (e);
 
+            // Unhooked first: one assignment can raise DataSourceChanged more than once, and the
+            // list must hold the handler once.
             if( this.DataSource is IBindingList )
+            {
+                ((IBindingList)this.DataSource).ListChanged -=
+                    new ListChangedEventHandler(ValidatedDataGrid_ListChanged);
                 ((IBindingList)this.DataSource).ListChanged +=
                     new ListChangedEventHandler(ValidatedDataGrid_ListChanged);
+            }
 
             Reinitialize();
         }
