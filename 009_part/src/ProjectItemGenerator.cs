@@ -30,7 +30,7 @@
         fs.WriteLine("\t\t\t\t\t\t\u003c!-- End Content --\u003e");
         // Every line after the directive is fixed text that closes the body, layout tables and
         // page.
-        fs.WriteLine("\t\t\t\t\t\t\u003ctd\u003e");
+        fs.WriteLine("\t\t\t\t\t\t\u003c/td\u003e");
         fs.WriteLine("\t\t\t\t\t\u003c/tr\u003e");
         fs.WriteLine("\t\t\t\t\u003c/table\u003e");
         fs.WriteLine("\t\t\t\u003c/td\u003e");

@@ -86,7 +86,7 @@ namespace Tests.Generators
 			"<%@ Page Language=\"C#\" MasterPageFile=\"Site.master\" AutoEventWireup=\"true\" CodeFile=\"Default.aspx.cs\" Inherits=\"Northwind._Default\" Title=\"Northwind\" %>",
 			"<asp:Content ID=\"ctDefault\" ContentPlaceHolderID=\"cphSite\" Runat=\"Server\">")]
 		[InlineData("009", "Footer.ascx", ".ascx",
-			"<%@ Control Language=\"cs\" AutoEventWireup=\"false\" Codebehind=\"Footer.ascx.cs\" Inherits=\"Northwind.Controls.Footer\"", "<!-- End Content -->", "</html>")]
+			"<%@ Control Language=\"cs\" AutoEventWireup=\"false\" Codebehind=\"Footer.ascx.cs\" Inherits=\"Northwind.Controls.Footer\"", "<!-- End Content -->", "</html>", "!<td>")]
 		[InlineData("010", "PageHeader", ".ascx",
 			"<%@ Control Language=\"cs\" AutoEventWireup=\"false\" Codebehind=\"PageHeader.ascx.cs\" Inherits=\"Northwind.Controls.PageHeader\"",
 			"<title>Northwind</title>", "<span id=\"divGreeting\" runat=\"server\"")]

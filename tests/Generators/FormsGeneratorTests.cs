@@ -1,3 +1,7 @@
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.IO;
+using Microsoft.CSharp;
 using Xunit;
 
 namespace Tests.Generators
@@ -30,6 +34,32 @@ namespace Tests.Generators
 			Assert.Contains("categoryIDColumnStyle.DataSource = categoryCollection;", code);
 			Assert.Contains("dgProducts.RowChanging += new RowChangingEventHandler(dgProducts_RowChanging);", code);
 			Assert.Contains("return ProductEditForm.ShowNewProductDialog(this);", code);
+		}
+
+		[Fact]
+		public void GeneratedCSharpCompilesAgainstIxlaZo()
+		{
+			// No plug-in writes the C# search classes, so this run leaves search out.
+			string project = Path.GetTempFileName();
+			File.WriteAllText(project, File.ReadAllText(GeneratorHarness.Sample).Replace("IsSearchIncluded=\"true\"", "IsSearchIncluded=\"false\""));
+			List<string> sources = new List<string>();
+			try
+			{
+				foreach (string number in new[] { "023", "020", "022", "021", "068", "069" })
+					foreach (string table in new[] { "Category", "Product", "Order_Detail" })
+						sources.Add(GeneratorHarness.Generate(number, table, ".cs", project));
+			}
+			finally
+			{
+				File.Delete(project);
+			}
+			CompilerParameters parameters = new CompilerParameters(new[] { typeof(IxlaZo.Grid.ValidatedDataGrid).Assembly.Location,
+				"System.dll", "System.Data.dll", "System.Drawing.dll", "System.Windows.Forms.dll" }) { GenerateInMemory = true };
+			List<string> errors = new List<string>();
+			foreach (CompilerError error in new CSharpCodeProvider().CompileAssemblyFromSource(parameters, sources.ToArray()).Errors)
+				if (!error.IsWarning)
+					errors.Add(error.ToString());
+			Assert.Empty(errors);
 		}
 
 		[Fact]

@@ -24,12 +24,12 @@ namespace Tests.Generators
 		}
 
 		// extension names the language of the run (".cs", ".vb", ".java", ...)
-		public static string Generate(string number, string item, string extension)
+		public static string Generate(string number, string item, string extension, string project = null)
 		{
 			string output = Path.Combine(Path.GetTempPath(), "gen-" + Guid.NewGuid().ToString("N") + extension);
 			try
 			{
-				SourceCutter.Runner.Run(Sample, PluginFolder(number), item, output);
+				SourceCutter.Runner.Run(project ?? Sample, PluginFolder(number), item, output);
 				return File.ReadAllText(output);
 			}
 			finally

@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace IxlaZo.Tests
 {
 	/// <summary>
-	/// Answers every modal dialog that opens while it lives: notes its caption and the text of its
-	/// controls, then closes it with the given result, so no dialog is left waiting.
+	/// Answers every modal dialog that opens while it lives: notes its caption, the text of its
+	/// controls and a message box's text, then closes it with the given result, so no dialog is left waiting.
 	/// </summary>
 	public sealed class DialogAnswer : IDisposable
 	{
@@ -25,6 +26,10 @@ namespace IxlaZo.Tests
 					string text = form.Text;
 					foreach (Control control in form.Controls)
 						text += "|" + control.Text;
+					// Mono's message box paints its text instead of holding it in a control.
+					FieldInfo message = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+					if (message != null)
+						text += "|" + message.GetValue(form);
 					Seen.Add(text);
 					form.DialogResult = answer;
 				}

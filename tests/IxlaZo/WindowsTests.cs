@@ -125,6 +125,72 @@ namespace IxlaZo.Tests
 			}
 		}
 
+		[Theory]
+		[InlineData(ValidationDataType.Integer, " ", true)]
+		[InlineData(ValidationDataType.Integer, "12", true)]
+		[InlineData(ValidationDataType.Integer, "1.5", false)]
+		[InlineData(ValidationDataType.Double, "1.5", true)]
+		[InlineData(ValidationDataType.Double, "x", false)]
+		[InlineData(ValidationDataType.Date, "2004-12-08", true)]
+		[InlineData(ValidationDataType.Date, "soon", false)]
+		public void CompareValidatorChecksDataType(ValidationDataType type, string text, bool valid)
+		{
+			using (TextBox box = new TextBox { Text = text })
+			{
+				CompareValidator validator = new CompareValidator { ControlToValidate = box, Type = type, Operator = ValidationCompareOperator.DataTypeCheck };
+				validator.Validate();
+				Assert.Equal(valid, validator.IsValid);
+			}
+		}
+
+		private class ValidatedForm : Form
+		{
+			public TextBox ItemName = new TextBox(), Price = new TextBox(), Elsewhere = new TextBox();
+			private RequiredFieldValidator reqName = new RequiredFieldValidator { ErrorMessage = "Name is required" };
+			private CompareValidator cmpPrice = new CompareValidator { ErrorMessage = "Price must be a Double", Type = ValidationDataType.Double, IconPadding = 20 };
+			private RequiredFieldValidator reqElsewhere = new RequiredFieldValidator { ErrorMessage = "not on the form" };
+			public FormValidator FormValidator = new FormValidator();
+			public ValidationSummary Summary = new ValidationSummary();
+
+			public ValidatedForm()
+			{
+				Price.Top = 30;
+				Controls.AddRange(new Control[] { ItemName, Price });
+				reqName.ControlToValidate = ItemName;
+				cmpPrice.ControlToValidate = Price;
+				reqElsewhere.ControlToValidate = Elsewhere;
+				FormValidator.HostingForm = this;
+				Summary.SetDisplayMode(FormValidator, ValidationSummaryDisplayMode.BulletList);
+				Summary.SetErrorCaption(FormValidator, "Error Saving");
+				Summary.SetErrorMessage(FormValidator, "Please correct the following:");
+				Summary.SetShowSummary(FormValidator, true);
+			}
+		}
+
+		[Fact]
+		public void FormValidatorRunsTheFormsValidatorsAndSummarizesFailures()
+		{
+			using (ValidatedForm form = new ValidatedForm())
+			using (DialogAnswer answer = new DialogAnswer(DialogResult.OK))
+			{
+				form.Show();
+				form.Price.Text = "cheap";
+				form.FormValidator.Validate();
+				Assert.False(form.FormValidator.IsValid);
+				// The icon beside the price box, IconPadding to its right.
+				Point icon = new Point(form.Price.Right + 20 + 8, form.Price.Top + 10);
+				Assert.True(form.GetChildAtPoint(icon).Visible);
+				Assert.Equal("Error Saving|OK|Please correct the following:" + Environment.NewLine + "\u2022 Name is required" + Environment.NewLine + "\u2022 Price must be a Double",
+					Assert.Single(answer.Seen));
+				form.ItemName.Text = "n";
+				form.Price.Text = "1.5";
+				form.FormValidator.Validate();
+				Assert.True(form.FormValidator.IsValid);
+				Assert.False(form.GetChildAtPoint(icon).Visible);
+				Assert.Single(answer.Seen);
+			}
+		}
+
 		[Fact]
 		public void ColumnReportsFirstFailingValidator()
 		{

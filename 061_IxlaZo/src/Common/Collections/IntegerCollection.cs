@@ -49,4 +49,12 @@ namespace IxlaZo.Common.Collections
 		}
 		#endregion
 	}
+
+	/// <summary>
+	/// IntegerCollection under the name a generated dictionary gives its int keys: the key type
+	/// followed by Collection, as in shortCollection.
+	/// </summary>
+	public class intCollection : IntegerCollection
+	{
+	}
 }
