@@ -7,7 +7,8 @@ namespace IxlaZo.Tests
 {
 	/// <summary>
 	/// Answers every modal dialog that opens while it lives: notes its caption, the text of its
-	/// controls and a message box's text, then closes it with the given result, so no dialog is left waiting.
+	/// controls and a message box's text, then closes it with the given result, so no dialog is
+	/// left waiting.
 	/// </summary>
 	public sealed class DialogAnswer : IDisposable
 	{
