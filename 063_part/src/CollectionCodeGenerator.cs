@@ -317,6 +317,16 @@ public class CollectionCodeGenerator : SourceCutter.Generators.IModelCodeGenerat
             writer.WriteLine("\t\tEnd Property");
             writer.WriteLine();
 
+            writer.WriteLine("\t\tPublic Sub Sort(ByVal propertyName As String, ByVal sortDirection As System.ComponentModel.ListSortDirection)");
+            writer.WriteLine("\t\t\tInnerList.Sort(New IxlaZo.Common.ClassSorter(propertyName, sortDirection))");
+            writer.WriteLine("\t\tEnd Sub");
+            writer.WriteLine();
+
+            writer.WriteLine("\t\tPublic Sub Sort(ByVal propertyName As String, ByVal sortDirection As System.ComponentModel.ListSortDirection, ByVal lookupValues As IDictionary, ByVal lookupSortProperty As String)");
+            writer.WriteLine("\t\t\tInnerList.Sort(New IxlaZo.Common.ClassSorter(propertyName, sortDirection, lookupValues, lookupSortProperty))");
+            writer.WriteLine("\t\tEnd Sub");
+            writer.WriteLine();
+
             writer.WriteLine(FileHelper.WriteUserCodeSection("Custom Code", model.ProgrammingLanguage, app));
 
             writer.WriteLine("\tEnd Class");

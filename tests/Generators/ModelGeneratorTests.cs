@@ -23,7 +23,8 @@ namespace Tests.Generators
 			"if ( !(value is Northwind.Models.Product) )", "public void SortUnitPrice()", "Sort(\"UnitPrice\");")]
 		[InlineData("033", "Product", ".java", "public class ProductCollection extends AbstractCollection {", "public boolean add(Product product) {")]
 		[InlineData("063", "Product", ".vb", "Public Class ProductCollection", "Default Public Property Item(ByVal index As Integer) As Product",
-			"If Not (TypeOf value Is Northwind.Models.Product) Then")]
+			"If Not (TypeOf value Is Northwind.Models.Product) Then", "InnerList.Sort(New IxlaZo.Common.ClassSorter(propertyName, sortDirection))",
+			"InnerList.Sort(New IxlaZo.Common.ClassSorter(propertyName, sortDirection, lookupValues, lookupSortProperty))")]
 		[InlineData("022", "Product", ".cs", "public class ProductDictionary : DictionaryBase", "public Product this[ int ProductID ]", "public intCollection Keys",
 			"public ProductCollection Values", "if ( !(ProductID is System.Int32) )")]
 		[InlineData("036", "Product", ".java", "public class ProductDictionary extends AbstractMap {", "public void put(Integer ProductID, Product product) {")]
