@@ -10,43 +10,43 @@ namespace Tests.Generators
 		[Fact]
 		public void CSharpDaoReadsWritesAndSearches()
 		{
-			string code = GeneratorHarness.Generate("021", "Product", ".cs");
-			Assert.Contains("ADD_DB_COLS = \"[ProductName], [CategoryID], [UnitPrice], [Discontinued], [ReleaseDate]\";", code);
-			Assert.Contains("DB_COLS = \"[ProductID], [ProductName], [CategoryID], [UnitPrice], [Discontinued], [ReleaseDate]\";", code);
-			Assert.Contains("product.CategoryID = OleDbHelper.GetNullableIntFromDbCol(reader, \"CategoryID\");", code);
-			Assert.Contains("\" FROM [Product]\" +", code);
-			Assert.Contains("\"[ProductName] LIKE ?\";", code);
-			Assert.Contains("\"[UnitPrice] >= ?\";", code);
-			Assert.Contains("OleDbHelper.AddStringToCommand(selectCommand, \"?\", \"%\" + searchParams.ProductName + \"%\");", code);
-			Assert.Contains("public ProductCollection ListProductsForCategoryID(IxlaZo.Common.NullableInt categoryID)", code);
-			Assert.Contains("\"?, ?, ?, ?, ?)\";", code);
-			Assert.Contains("product.ProductID = Convert.ToInt32(lastIdentity);", code);
-			Assert.Contains("public Product FindProduct(int productID)", code);
-			Assert.Contains("\" WHERE [ProductID] = ?\";", code);
+			GeneratorHarness.AssertWrites("021", "Product", ".cs", new[] {
+				"ADD_DB_COLS = \"[ProductName], [CategoryID], [UnitPrice], [Discontinued], [ReleaseDate]\";",
+				"DB_COLS = \"[ProductID], [ProductName], [CategoryID], [UnitPrice], [Discontinued], [ReleaseDate]\";",
+				"product.CategoryID = OleDbHelper.GetNullableIntFromDbCol(reader, \"CategoryID\");",
+				"\" FROM [Product]\" +",
+				"\"[ProductName] LIKE ?\";",
+				"\"[UnitPrice] >= ?\";",
+				"OleDbHelper.AddStringToCommand(selectCommand, \"?\", \"%\" + searchParams.ProductName + \"%\");",
+				"public ProductCollection ListProductsForCategoryID(IxlaZo.Common.NullableInt categoryID)",
+				"\"?, ?, ?, ?, ?)\";",
+				"product.ProductID = Convert.ToInt32(lastIdentity);",
+				"public Product FindProduct(int productID)",
+				"\" WHERE [ProductID] = ?\";" });
 		}
 
 		[Fact]
 		public void JavaDaoUpdatesCompositeKey()
 		{
-			string code = GeneratorHarness.Generate("035", "Order_Detail", ".java");
-			Assert.Contains("DB_COLS = \"[OrderID], [LineNo], [Quantity], [Discount]\";", code);
-			Assert.Contains("public int updateOrderDetail(OrderDetail orderDetail, int orderIDOriginal, String lineNoOriginal) throws SQLException {", code);
-			Assert.Contains("\" WHERE [OrderID] = ? AND [LineNo] = ?\";", code);
-			Assert.Contains("SqlHelper.setPreparedStatementint(ps, 5, orderIDOriginal);", code);
-			Assert.Contains("SqlHelper.setPreparedStatementString(ps, 6, lineNoOriginal);", code);
-			Assert.Contains("public OrderDetail findOrderDetail(int orderID, String lineNo) throws SQLException {", code);
-			Assert.Contains("orderDetailDictionary.put(nextOrderDetail.getCombinedKey(), nextOrderDetail);", code);
+			GeneratorHarness.AssertWrites("035", "Order_Detail", ".java", new[] {
+				"DB_COLS = \"[OrderID], [LineNo], [Quantity], [Discount]\";",
+				"public int updateOrderDetail(OrderDetail orderDetail, int orderIDOriginal, String lineNoOriginal) throws SQLException {",
+				"\" WHERE [OrderID] = ? AND [LineNo] = ?\";",
+				"SqlHelper.setPreparedStatementint(ps, 5, orderIDOriginal);",
+				"SqlHelper.setPreparedStatementString(ps, 6, lineNoOriginal);",
+				"public OrderDetail findOrderDetail(int orderID, String lineNo) throws SQLException {",
+				"orderDetailDictionary.put(nextOrderDetail.getCombinedKey(), nextOrderDetail);" });
 		}
 
 		[Fact]
 		public void VisualBasicDaoReadsAndFinds()
 		{
-			string code = GeneratorHarness.Generate("064", "Product", ".vb");
-			Assert.Contains("Protected Const ADD_DB_COLS As String = \"[ProductName], [CategoryID], [UnitPrice], [Discontinued], [ReleaseDate]\"", code);
-			Assert.Contains("product.CategoryID = OleDbHelper.GetNullableIntegerFromDbCol(reader, \"CategoryID\")", code);
-			Assert.Contains("OleDbHelper.AddNullableIntegerToCommand(selectCommand, \"?\", searchParams.CategoryID)", code);
-			Assert.Contains("Public Function ListProductsForCategoryID(categoryID As IxlaZo.Common.NullableInteger) As ProductCollection", code);
-			Assert.Contains("Public Function FindProduct(ByVal productID As Integer) As Product", code);
+			GeneratorHarness.AssertWrites("064", "Product", ".vb", new[] {
+				"Protected Const ADD_DB_COLS As String = \"[ProductName], [CategoryID], [UnitPrice], [Discontinued], [ReleaseDate]\"",
+				"product.CategoryID = OleDbHelper.GetNullableIntegerFromDbCol(reader, \"CategoryID\")",
+				"OleDbHelper.AddNullableIntegerToCommand(selectCommand, \"?\", searchParams.CategoryID)",
+				"Public Function ListProductsForCategoryID(categoryID As IxlaZo.Common.NullableInteger) As ProductCollection",
+				"Public Function FindProduct(ByVal productID As Integer) As Product" });
 		}
 	}
 }

@@ -11,29 +11,29 @@ namespace Tests.Generators
 		[Fact]
 		public void EditFormHasControlPerColumnAndRequiredValidator()
 		{
-			string code = GeneratorHarness.Generate("068", "Product", ".cs");
-			Assert.Contains("public class ProductEditForm : System.Windows.Forms.Form, IPersistentForm", code);
-			Assert.Contains("private System.Windows.Forms.TextBox tbProductName;", code);
-			Assert.Contains("private IxlaZo.Windows.ComboBoxWithBlank cbCategoryID;", code);
-			Assert.Contains("private IxlaZo.Windows.NumericTextBox tbUnitPrice;", code);
-			Assert.Contains("private System.Windows.Forms.CheckBox cbDiscontinued;", code);
-			Assert.Contains("private IxlaZo.Windows.NullableDateTimePicker ndtpReleaseDate;", code);
-			Assert.DoesNotContain("tbProductID", code);
-			Assert.Contains("this.reqProductName.ControlToValidate = this.tbProductName;", code);
-			Assert.Contains("product.CategoryID = FormHelper.GetNullableInt(cbCategoryID.SelectedValue.ToString());", code);
+			GeneratorHarness.AssertWrites("068", "Product", ".cs", new[] {
+				"public class ProductEditForm : System.Windows.Forms.Form, IPersistentForm",
+				"private System.Windows.Forms.TextBox tbProductName;",
+				"private IxlaZo.Windows.ComboBoxWithBlank cbCategoryID;",
+				"private IxlaZo.Windows.NumericTextBox tbUnitPrice;",
+				"private System.Windows.Forms.CheckBox cbDiscontinued;",
+				"private IxlaZo.Windows.NullableDateTimePicker ndtpReleaseDate;",
+				"!tbProductID",
+				"this.reqProductName.ControlToValidate = this.tbProductName;",
+				"product.CategoryID = FormHelper.GetNullableInt(cbCategoryID.SelectedValue.ToString());" });
 		}
 
 		[Fact]
 		public void ListFormHasGridColumnStylesAndRowHandlers()
 		{
-			string code = GeneratorHarness.Generate("069", "Product", ".cs");
-			Assert.Contains("public class ProductListForm : System.Windows.Forms.Form", code);
-			Assert.Contains("DataGridNullableNumericTextBoxColumn unitPriceColumnStyle = new DataGridNullableNumericTextBoxColumn();", code);
-			Assert.Contains("unitPriceColumnStyle.IRazorNullableType = \"NullableDecimal\";", code);
-			Assert.Contains("productNameColumnStyle.AddValidator(this.reqProductName);", code);
-			Assert.Contains("categoryIDColumnStyle.DataSource = categoryCollection;", code);
-			Assert.Contains("dgProducts.RowChanging += new RowChangingEventHandler(dgProducts_RowChanging);", code);
-			Assert.Contains("return ProductEditForm.ShowNewProductDialog(this);", code);
+			GeneratorHarness.AssertWrites("069", "Product", ".cs", new[] {
+				"public class ProductListForm : System.Windows.Forms.Form",
+				"DataGridNullableNumericTextBoxColumn unitPriceColumnStyle = new DataGridNullableNumericTextBoxColumn();",
+				"unitPriceColumnStyle.IRazorNullableType = \"NullableDecimal\";",
+				"productNameColumnStyle.AddValidator(this.reqProductName);",
+				"categoryIDColumnStyle.DataSource = categoryCollection;",
+				"dgProducts.RowChanging += new RowChangingEventHandler(dgProducts_RowChanging);",
+				"return ProductEditForm.ShowNewProductDialog(this);" });
 		}
 
 		[Fact]
@@ -65,11 +65,11 @@ namespace Tests.Generators
 		[Fact]
 		public void MainFormHasDataMenuItemPerModel()
 		{
-			string code = GeneratorHarness.Generate("070", "MainForm", ".vb");
-			Assert.Contains("Public Class MainForm", code);
-			Assert.Contains("Me.mnuData.MenuItems.AddRange(New System.Windows.Forms.MenuItem() {Me.mnuCategories,Me.mnuProducts,Me.mnuOrderDetails})", code);
-			Assert.Contains("Me.mnuProducts.Index = 1", code);
-			Assert.Contains("ShowMdiChild(New ProductListForm)", code);
+			GeneratorHarness.AssertWrites("070", "MainForm", ".vb", new[] {
+				"Public Class MainForm",
+				"Me.mnuData.MenuItems.AddRange(New System.Windows.Forms.MenuItem() {Me.mnuCategories,Me.mnuProducts,Me.mnuOrderDetails})",
+				"Me.mnuProducts.Index = 1",
+				"ShowMdiChild(New ProductListForm)" });
 		}
 	}
 }

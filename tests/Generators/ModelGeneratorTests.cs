@@ -36,17 +36,13 @@ namespace Tests.Generators
 			"If Not _unitPrice Is Nothing Then")]
 		public void WritesClassMembersAndKeys(string folder, string item, string extension, params string[] lines)
 		{
-			string code = GeneratorHarness.Generate(folder, item, extension);
-			foreach (string line in lines)
-				Assert.Contains(line, code);
+			GeneratorHarness.AssertWrites(folder, item, extension, lines);
 		}
 
 		[Fact]
 		public void SearchModelHoldsOnlySearchedColumns()
 		{
-			string code = GeneratorHarness.Generate("039", "Product", ".java");
-			Assert.DoesNotContain("discontinued", code);
-			Assert.DoesNotContain("productID", code);
+			GeneratorHarness.AssertWrites("039", "Product", ".java", new[] { "!discontinued", "!productID" });
 		}
 
 		[Theory]
