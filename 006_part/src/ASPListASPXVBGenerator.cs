@@ -299,6 +299,14 @@ public class ASPListASPXVBGenerator : IAspUserInterfaceCodeGenerator
 				// type before it is passed to the DAO.
 				sw.Write(DotNetHelper.getTypeFromString(filterProperty.LanguageDataType, "Request.Params.Item("+NameHelper.convertCodeNameToConstantName(filterProperty.CodeVariableName) + "_PARAM)"));
 				sw.WriteLine(")");
+				sw.WriteLine("\t\t\t\tElse");
+				sw.Write("\t\t\t\t\t");
+				sw.Write(modelCollectionVariableName);
+				sw.Write(" = ");
+				sw.Write(daoVariableName);
+				sw.Write(".List");
+				sw.Write(model.ClassNamePlural);
+				sw.WriteLine("()");
 			}
 			else
 			{

@@ -33,7 +33,7 @@ namespace Tests.Generators
 			"private const int VIEW_LINK_COLUMN = 6;", "private const int DELETE_LINK_COLUMN = 8;", "productID = (int)dgProducts.DataKeys[e.Item.ItemIndex];",
 			"protected String GetCategoryCategoryName(NullableInt categoryID)", "categoryCollectionDictionary, \"CategoryName\");")]
 		[InlineData("006", "Product", ".vb", "Partial Class ProductList", "Protected categoryCollectionDictionary As CategoryDictionary",
-			"ElseIf Request.Params.Item(CATEGORY_ID_PARAM) <> String.Empty Then", "Private Const EDIT_LINK_COLUMN As Integer = 7",
+			"ElseIf Request.Params.Item(CATEGORY_ID_PARAM) <> String.Empty Then", "productCollection = productDao.ListProducts()", "Private Const EDIT_LINK_COLUMN As Integer = 7",
 			"productID = CType(dgProducts.DataKeys().Item(e.Item.ItemIndex()), Integer)",
 			"Protected Function getCategoryCategoryName(ByVal categoryID As NullableInteger) As String", "categoryCollectionDictionary, \"CategoryName\")")]
 		[InlineData("008", "Order_Detail", ".vb", "Public Class OrderDetailList", "Inherits System.Web.UI.UserControl", "Private Const DELETE_LINK_COLUMN As Integer = 6",
