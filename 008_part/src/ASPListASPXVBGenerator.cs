@@ -29,6 +29,8 @@ public class ASPListASPXVBGenerator : IAspUserInterfaceCodeGenerator
 			string langDataType;
 			TableColumn filterColumn = null;
 			Hashtable usingNamespaceHash = new Hashtable();
+			Hashtable lookupFieldHash = new Hashtable();
+			Hashtable lookupDaoHash = new Hashtable();
 			string tempClassNameFull;
 			
 			//add imports statements
@@ -114,8 +116,9 @@ public class ASPListASPXVBGenerator : IAspUserInterfaceCodeGenerator
             	}
             	
             	//Foreign Key column
-            	if(col.Lookup != null)
+            	if(col.Lookup != null && !lookupFieldHash.ContainsKey(col.Lookup.Model.CollectionClass.InstanceVariableName))
 				{
+					lookupFieldHash.Add(col.Lookup.Model.CollectionClass.InstanceVariableName, col);
 					writer.Write("\t\tProtected ");
 					writer.Write(col.Lookup.Model.CollectionClass.InstanceVariableName);
 					writer.Write(@"Dictionary As ");
@@ -341,8 +344,9 @@ public class ASPListASPXVBGenerator : IAspUserInterfaceCodeGenerator
             // in a second pass over the columns.
             foreach(TableColumn col in model.Table.Columns)
 			{
-            	if(col.Lookup != null)
+            	if(col.Lookup != null && !lookupDaoHash.ContainsKey(col.Lookup.Dao.InstanceVariableName))
 				{
+					lookupDaoHash.Add(col.Lookup.Dao.InstanceVariableName, col);
 					writer.Write("\t\t\tDim ");
 					writer.Write(col.Lookup.Dao.InstanceVariableName);
 					writer.Write(@" As New ");
@@ -512,8 +516,9 @@ public class ASPListASPXVBGenerator : IAspUserInterfaceCodeGenerator
 			//write code for lookup table fields
             foreach(TableColumn col in model.Table.Columns)
             {		
-            	if(col.Lookup != null)
+            	if(col.Lookup != null && !lookupFieldHash.ContainsKey(col.Lookup.Model.ClassName + col.LookupTextField + " " + col.LanguageDataType))
             	{
+            		lookupFieldHash.Add(col.Lookup.Model.ClassName + col.LookupTextField + " " + col.LanguageDataType, col);
             		// langDataType is assigned inline here, and the IRazorNullable test on the
             		// next line reuses it.
             		bool isNullableField = DotNetHelper.IsNullableType(langDataType = col.LanguageDataType);
