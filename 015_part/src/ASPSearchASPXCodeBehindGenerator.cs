@@ -216,9 +216,11 @@ public class ASPSearchASPXCodeBehindGenerator: IAspUserInterfaceCodeGenerator {
 
 				// Collection variables are declared outside the Try so they stay in scope for the
 				// data binding after the Finally block.
+				Hashtable declaredVariables = new Hashtable();
 				foreach (TableColumn tc in model.Table.Columns) {
 					if ((tc.Lookup != null) && (tc.SearchTypeId != 0)) {
-						if (!tc.IsHiddenInSearch) {
+						if (!tc.IsHiddenInSearch && !declaredVariables.ContainsKey(tc.Lookup.Model.CollectionClass.InstanceVariableName)) {
+							declaredVariables.Add(tc.Lookup.Model.CollectionClass.InstanceVariableName, null);
 							output.Write("\t\t\tDim ");
 							output.Write(tc.Lookup.Model.CollectionClass.InstanceVariableName);
 							output.WriteLine(" As ICollection");
@@ -233,7 +235,8 @@ public class ASPSearchASPXCodeBehindGenerator: IAspUserInterfaceCodeGenerator {
 				// List call fails, and binding happens only after the connection is closed.
 				foreach (TableColumn tc in model.Table.Columns) {
 					if ((tc.Lookup != null) && (tc.SearchTypeId != 0)) {
-						if (!tc.IsHiddenInSearch) {
+						if (!tc.IsHiddenInSearch && !declaredVariables.ContainsKey(tc.Lookup.Dao.InstanceVariableName)) {
+							declaredVariables.Add(tc.Lookup.Dao.InstanceVariableName, null);
 							output.Write("\t\t\t\tDim ");
 							output.Write(tc.Lookup.Dao.InstanceVariableName);
 							output.Write(" As New ");
