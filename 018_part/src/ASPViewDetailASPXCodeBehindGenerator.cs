@@ -334,11 +334,11 @@ public class ASPViewDetailASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerat
                     writer.Write("\t\t\t\t\thdn");
                     writer.Write(column.CodePropertyName);
                     writer.Write(".Value = ");
-                    // Non-nullable values are converted with CStr; nullable ones are already
-                    // inside the Nothing guard and use ToString().
-                    writer.Write((isNullable ? "" : "CStr(") + modelVariable);
+                    // Non-nullable values and strings are converted with CStr; other nullable ones
+                    // are already inside the Nothing guard and use ToString().
+                    writer.Write((isNullable && dataType != "String" ? "" : "CStr(") + modelVariable);
                     writer.Write(".");
-                    writer.WriteLine(column.CodePropertyName + (isNullable ? ".ToString()" : ")"));
+                    writer.WriteLine(column.CodePropertyName + (isNullable && dataType != "String" ? ".ToString()" : ")"));
                 }
                 else if (column.Lookup != null)
                 {
