@@ -880,7 +880,7 @@ public class JSPRequestCommandCodeGenerator : IJspUserInterfaceCodeGenerator
             writer.Write(instanceVariableName);
             writer.WriteLine("Area\" +");
             writer.WriteLine(
-                "\t\t\t\t\"&action=\" + RazorCommand.LIST_ACTION + additionalParams);");
+                "\t\t\t\t\"&action=\" + RazorCommand.LIST_ACTION + (additionalParams != null ? additionalParams : \"\"));");
             writer.WriteLine("\t\t}");
             writer.WriteLine("\t}");
             writer.WriteLine("");
@@ -981,6 +981,16 @@ public class JSPRequestCommandCodeGenerator : IJspUserInterfaceCodeGenerator
                         NameHelper.convertCodeNameToConstantName(dateColumn.CodeVariableName) +
                         "_PARAM)"));
                 writer.WriteLine(");");
+                writer.WriteLine("\t\t\t}");
+                writer.WriteLine("\t\t\telse");
+                writer.WriteLine("\t\t\t{");
+                writer.Write("\t\t\t\t");
+                writer.Write(model.CollectionClass.InstanceVariableName);
+                writer.Write(" = ");
+                writer.Write(daoInstanceVariableName);
+                writer.Write(".list");
+                writer.Write(model.ClassNamePlural);
+                writer.WriteLine("();");
             }
             else
             {
