@@ -97,8 +97,8 @@ namespace SourceCutter.Generators
                     if ( attribute.SearchTypeId != 0 )
                     {
                         String dataType = attribute.SearchLanguageDataType;
-                        // Hidden fields emit no label, since the inputHidden below is then the
-                        // only cell for this column.
+                        // Hidden fields emit no label; the inputHidden below is paired with an
+                        // empty cell instead to fill this column's row.
                         if ( !attribute.IsHiddenInSearch )
                         {
                             writer.Write("\t\t<%-- ");
@@ -140,6 +140,7 @@ namespace SourceCutter.Generators
                             writer.Write(".");
                             writer.Write(attribute.CodeVariableName);
                             writer.WriteLine("}\"/>");
+                            writer.WriteLine("\t\t<h:outputLabel/>");
                         }
                         else if ( attribute.Lookup != null )
                         {
