@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using SourceCutter;
 using SourceCutter.Models;
 using SourceCutter.Generators;
@@ -103,12 +104,16 @@ public class JSFSearchBeanCodeGenerator: IJsfUserInterfaceCodeGenerator {
 			outputStream.WriteLine("	private List matchTypeSelectItems;");
 			
 			// add select item containers for lookup instance attributes.
+			HashSet<string> declaredLookups = new HashSet<string>();
+			HashSet<string> loadedLookups = new HashSet<string>();
+			HashSet<string> accessedLookups = new HashSet<string>();
 			foreach (TableColumn column in model.Table.Columns) {
 				// A column counts as searchable when SearchTypeId is nonzero. Each searchable
-				// column with a lookup gets one List field named after the lookup model, so two
-				// columns sharing a lookup model would emit a duplicate field.
+				// column with a lookup gets one List field named after the lookup model, and
+				// columns sharing a lookup model share that one field.
 				if (column.SearchTypeId != 0
-					&& column.Lookup != null) {
+					&& column.Lookup != null
+					&& declaredLookups.Add(column.Lookup.Model.InstanceVariableName)) {
 					outputStream.Write("	private List ");
 					outputStream.Write(column.Lookup.Model.InstanceVariableName);
 					outputStream.WriteLine("SelectItems;");	
@@ -178,7 +183,8 @@ public class JSFSearchBeanCodeGenerator: IJsfUserInterfaceCodeGenerator {
 					// loading code and no accessor or mutator.
 					if ((column.SearchTypeId != 0) 
 							&&  column.Lookup != null
-							&&  !column.IsHidden) {
+							&&  !column.IsHidden
+							&&  loadedLookups.Add(column.Lookup.Model.InstanceVariableName)) {
 						outputStream.Write("		");
 						outputStream.Write(column.Lookup.Dao.ClassName);
 						outputStream.Write(" ");
@@ -228,7 +234,8 @@ public class JSFSearchBeanCodeGenerator: IJsfUserInterfaceCodeGenerator {
 				foreach (TableColumn column in model.Table.Columns) {	
 					if ((column.SearchTypeId != 0) 
 							&&  column.Lookup != null
-							&&  !column.IsHidden) {
+							&&  !column.IsHidden
+							&&  accessedLookups.Add(column.Lookup.Model.InstanceVariableName)) {
 						// accessor for lookup select item collection instances.
 						outputStream.WriteLine("");
 						outputStream.WriteLine("	/**");
