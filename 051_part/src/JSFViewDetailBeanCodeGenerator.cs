@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using SourceCutter;
@@ -36,6 +37,10 @@ public class JSFViewDetailBeanCodeGenerator : IJsfUserInterfaceCodeGenerator
             // Set in the column loop below. It decides whether the constructor calls loadLookups
             // and whether that method and the lookup accessors are written at all.
             bool hasLookup = false;
+            // Lookup names already written, so columns sharing a lookup model emit it once.
+            HashSet<string> lookupFields = new HashSet<string>();
+            HashSet<string> loadedLookups = new HashSet<string>();
+            HashSet<string> lookupAccessors = new HashSet<string>();
 
             //write the namespace information
             output.Write("package ");
@@ -111,11 +116,10 @@ public class JSFViewDetailBeanCodeGenerator : IJsfUserInterfaceCodeGenerator
                     isFirst = false;
                 }
                 //write any lookup instances
-                if (column.Lookup != null)
+                if (column.Lookup != null && lookupFields.Add(column.Lookup.Model.InstanceVariableName))
                 {
                     // Each lookup gets one field, named after the lookup model's instance
-                    // variable. Two columns that share a lookup model would emit the same field
-                    // twice.
+                    // variable. Two columns that share a lookup model share that one field.
                     output.Write("\tprivate ");
                     output.Write(column.Lookup.Model.ClassName);
                     output.Write(" ");
@@ -232,7 +236,7 @@ public class JSFViewDetailBeanCodeGenerator : IJsfUserInterfaceCodeGenerator
                 {
                     // Columns hidden in the view are not loaded. The accessors below filter on
                     // IsHidden instead, so the two sets of columns can differ.
-                    if (column.Lookup != null && !column.IsHiddenInView)
+                    if (column.Lookup != null && !column.IsHiddenInView && loadedLookups.Add(column.Lookup.Model.InstanceVariableName))
                     {
                         string languageType = column.LanguageDataType;
                         bool isNullableType = JavaHelper.IsNullableType(languageType);
@@ -288,7 +292,7 @@ public class JSFViewDetailBeanCodeGenerator : IJsfUserInterfaceCodeGenerator
                 {
                     // A getter and setter are written for each visible lookup column, named after
                     // the lookup model class rather than the column.
-                    if (column.Lookup != null && !column.IsHidden)
+                    if (column.Lookup != null && !column.IsHidden && lookupAccessors.Add(column.Lookup.Model.ClassName))
                     {
                         output.WriteLine("\t/**");
                         output.Write("\t * Accessor for ");
