@@ -88,6 +88,8 @@ namespace IxlaZo.Grid {
         button.SummaryText = this.TextBox.Text;
         this.TextBox.Visible = false;
         button.Visible = true;
+        this.DataGridTableStyle.DataGrid.Scroll -= new EventHandler(DataGrid_Scroll);
+        this.DataGridTableStyle.DataGrid.Scroll += new EventHandler(DataGrid_Scroll);
 
         button.BringToFront();
         button.Focus();
@@ -149,8 +151,7 @@ namespace IxlaZo.Grid {
         //repaint
         this.Invalidate();
       }
-      // Removing a handler that was never attached does nothing, so this line is harmless when no
-      // scroll handler is present.
+      // Pairs with the scroll subscription made in Edit.
       button.Hide();
       this.DataGridTableStyle.DataGrid.Scroll -= new EventHandler(DataGrid_Scroll);
     }
