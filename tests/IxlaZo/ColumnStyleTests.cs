@@ -88,6 +88,7 @@ namespace IxlaZo.Tests
 			Commit(count, 0, "abc");
 			Assert.Equal(new NullableInt(3), ((Row)rows[0]).Count);
 			Assert.Equal("Invalid Data for Type", count.LastInvalidErrorMessage);
+			Assert.False(count.LastEditValid);
 		}
 
 		[Fact]

@@ -41,7 +41,7 @@ namespace IxlaZo.Grid
 				} 
 				catch 
 				{ 
-					LastEditValid = true;
+					LastEditValid = false;
 					this.SetLastInvalidValues(rowNum, val.ToString());
 					this.LastInvalidErrorMessage = "Invalid Data for Type";
 				}

@@ -124,8 +124,8 @@ namespace IxlaZo.Grid {
           lastInvalidErrorMessage = this.ErrorMessage; 
         }
         if (lastEditValid) {
-          lastEditValid = base.Commit(dataSource, rowNum);
-          if (!lastEditValid) {
+          if (!base.Commit(dataSource, rowNum)) {
+            lastEditValid = false;
             SetLastInvalidValues(rowNum, textPrecommit);
             lastInvalidErrorMessage = "Error Committing Data to Data Source."; 
           }
