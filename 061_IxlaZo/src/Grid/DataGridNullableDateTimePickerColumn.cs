@@ -124,7 +124,7 @@ namespace IxlaZo.Grid
 				} 
 				catch 
 				{ 
-					LastEditValid = true;
+					LastEditValid = false;
 					this.SetLastInvalidValues(rowNum, value.ToString());
 					this.LastInvalidErrorMessage = "Invalid Data for Type";
 				}
