@@ -110,8 +110,12 @@ namespace IxlaZo.Tests
 		[Fact]
 		public void DeleteDeclinedAtPromptKeepsRow()
 		{
+			grid.Select(0);
 			using (new DialogAnswer(DialogResult.No))
+			{
 				Assert.False(grid.DeleteRowItem());
+				typeof(ValidatedDataGrid).GetMethod("ProcessDialogKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { Keys.Delete });
+			}
 			Assert.Equal(2, ((IList)grid.DataSource).Count);
 		}
 

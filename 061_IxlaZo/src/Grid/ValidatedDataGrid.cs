@@ -460,8 +460,8 @@ namespace IxlaZo.Grid
                 	return true;
                 else if( keyData == Keys.Delete && this.IsSelected(this.CurrentRowIndex) )
                 {
-                    if( DeleteRowItem() )
-                        return true;
+                    DeleteRowItem();
+                    return true;
                 }
                 else if( keyData == Keys.Escape
                     && addedRowsToPersist.Contains(this.CurrentRowIndex) )
