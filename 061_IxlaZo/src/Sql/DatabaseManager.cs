@@ -67,8 +67,7 @@ namespace IxlaZo.Sql
 
         /// <summary>
         /// The first call opens the connection and later calls return that same object. After
-        /// CloseConnection the created flag stays set, so the closed connection keeps being
-        /// returned.
+        /// CloseConnection the next call opens a new connection.
         /// </summary>
         public SqlConnection GetSqlConnection()
         {
@@ -99,6 +98,8 @@ namespace IxlaZo.Sql
                 sqlConnection.Close();
             if (oleDbConnectionCreated)
                 oleDbConnection.Close();
+            sqlConnectionCreated = false;
+            oleDbConnectionCreated = false;
         }
 
         public SqlTransaction BeginSqlTransaction()
