@@ -736,15 +736,15 @@ namespace IxlaZo.Sql
         {
             if (val == null)
             {
-                // Both branches declare VarBinary, so the parameter type does not depend on
+                // Both branches declare UnsignedTinyInt, so the parameter type does not depend on
                 // whether a value is present.
-                OleDbParameter param = new OleDbParameter(paramName, OleDbType.VarBinary);
+                OleDbParameter param = new OleDbParameter(paramName, OleDbType.UnsignedTinyInt);
                 param.Value = DBNull.Value; 
                 oleDbCommand.Parameters.Add(param);
             }
             else
             {
-                OleDbParameter param = new OleDbParameter(paramName, OleDbType.VarBinary);
+                OleDbParameter param = new OleDbParameter(paramName, OleDbType.UnsignedTinyInt);
                      param.Value = val.Value; 
                 oleDbCommand.Parameters.Add(param);
             }
