@@ -39,8 +39,8 @@ namespace IxlaZo.Validation
 			 * (as of Dec 8, 2004).
 			 */
 			string text="";
-			// Combo boxes are judged by SelectedValue, not Text. A null selection gives "", which
-			// fails the check while InitialValue is empty.
+			// Combo boxes are judged by SelectedValue (or SelectedItem without a data source), not
+			// Text. A null selection gives "", which fails the check while InitialValue is empty.
 			if (ControlToValidate is Windows.ComboBoxWithBlank) 
 			{
 				Object o = ((Windows.ComboBoxWithBlank)ControlToValidate).SelectedValue;
@@ -49,6 +49,7 @@ namespace IxlaZo.Validation
 			else if (ControlToValidate is ComboBox) 
 			{
 				Object o = ((ComboBox)ControlToValidate).SelectedValue;
+				if (o==null && ((ComboBox)ControlToValidate).DataSource==null) o = ((ComboBox)ControlToValidate).SelectedItem;
 				if (o!=null) text = o.ToString();
 			}
 			else 
