@@ -52,11 +52,11 @@ namespace IxlaZo.Windows
 					{
 						val = this.getObjectComboValue(obj);
 						// With duplicates the first item keeps the index.
-						if (!this.valuesIndices.ContainsKey(val))
+						if (val != null && !this.valuesIndices.ContainsKey(val))
 							valuesIndices.Add(val, i);
 
 						disp = this.getObjectComboDisplay(obj);
-						if (!this.displayIndices.ContainsKey(disp))
+						if (disp != null && !this.displayIndices.ContainsKey(disp))
 							displayIndices.Add(disp, i);
 
 						this.Items.Add(obj);
@@ -148,7 +148,7 @@ namespace IxlaZo.Windows
 				// Unknown values clear the selection by setting the index to -1.
 				if (this.isBlankValue(value)) 
 					this.SelectedIndex = 0;
-				else if (this.valuesIndices.ContainsKey(value)) 
+				else if (value != null && this.valuesIndices.ContainsKey(value)) 
 					this.SelectedIndex = (int) this.valuesIndices[value];
 				else 
 					this.SelectedIndex = -1;
@@ -173,7 +173,7 @@ namespace IxlaZo.Windows
 				// selects it only if it equals BlankValue.
 				if (this.isBlankValue(value)) 
 					this.SelectedIndex = 0;
-				else if (this.displayIndices.ContainsKey(value)) 
+				else if (value != null && this.displayIndices.ContainsKey(value)) 
 					this.SelectedIndex = (int) this.displayIndices[value];
 				else 
 					this.SelectedIndex = -1;
