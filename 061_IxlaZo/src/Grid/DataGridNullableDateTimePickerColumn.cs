@@ -2,6 +2,7 @@ namespace IxlaZo.Grid
 {
 	using System;
 	using System.Drawing;
+	using System.Globalization;
 	using System.Windows.Forms;
 	using IxlaZo.Windows;
 	using IxlaZo.Common;
@@ -114,6 +115,11 @@ namespace IxlaZo.Grid
 		/// </summary>
 		protected override void SetColumnValueAtRow(CurrencyManager source, int rowNum, object value)
 		{
+			// Text in DateFormat, as the picker writes it, is read with that format, so a day-first
+			// culture does not swap day and month.
+			DateTime date;
+			if (value != null && DateFormat != null && DateTime.TryParseExact(value.ToString(), DateFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out date))
+				value = date.ToString();
 			if (this.razorNullableType != null)
 				base.SetColumnValueAtRow(source, rowNum, value);
 			else if (value != null) 

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using IxlaZo.Grid;      // used for the NoKeyUpTextBox
 
@@ -148,7 +149,9 @@ namespace IxlaZo.Windows
 				}
 				else
 				{
-					DateTime date = DateTime.Parse(tb.Text);
+					DateTime date;
+					if (dateFormat == null || !DateTime.TryParseExact(tb.Text, dateFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out date))
+						date = DateTime.Parse(tb.Text);
 					dtp.Value = date;
 				}
 			}
