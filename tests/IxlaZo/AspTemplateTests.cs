@@ -32,7 +32,7 @@ namespace IxlaZo.Tests
 			File.Copy(typeof(Host).Assembly.Location, Path.Combine(app, "bin", Path.GetFileName(typeof(Host).Assembly.Location)));
 			File.Copy(typeof(IxlaZo.Web.AspTemplate).Assembly.Location, Path.Combine(app, "bin", "IxlaZo.dll"));
 			File.WriteAllText(Path.Combine(app, "web.config"), "<configuration><appSettings>"
-				+ "<add key=\"precontentTemplate\" value=\"/templates/Pre.ascx\" /><add key=\"postcontentTemplate\" value=\"/templates/Post.ascx\" />"
+				+ "<add key=\"precontentTemplate\" value=\"/templates/Pre.ascx\" /><add key=\"postcontentTemplate\" value=\"templates/Post.ascx\" />"
 				+ "</appSettings></configuration>");
 			File.WriteAllText(Path.Combine(app, "templates", "Pre.ascx"), "<%@ Control Inherits=\"IxlaZo.Web.AspTemplatePreContent\" %><HTML><BODY>pre <%= virtualServerName %>|");
 			File.WriteAllText(Path.Combine(app, "templates", "Post.ascx"), "<%@ Control Inherits=\"IxlaZo.Web.AspTemplatePostContent\" %>|post <%= virtualServerName %></BODY></HTML>");
@@ -49,6 +49,12 @@ namespace IxlaZo.Tests
 		{
 			Assert.Equal("<HTML>\n<HEAD>\n   <link href=\"/app/styles.css\" rel=\"stylesheet\" type=\"text/css\">\n</HEAD>\n<BODY>\nbody</BODY>\n</HTML>\n",
 				host.Value.Get("plain.aspx"));
+		}
+
+		[Fact]
+		public void TemplatesLoadInsideTheApplicationPath()
+		{
+			Assert.Equal("<HTML><BODY>pre /app|body|post /app</BODY></HTML>", host.Value.Get("p.aspx"));
 		}
 
 		[Fact]

@@ -50,7 +50,7 @@ namespace IxlaZo.Web
 				// A derived override can return its own path here; null selects the raw default
 				// markup instead.
 				if( PrecontentControl() != null )
-					Controls.AddAt( 0, LoadControl(virtualServerName + PrecontentControl()) );
+					Controls.AddAt( 0, LoadControl(JoinVirtualPath(virtualServerName, PrecontentControl())) );
 				else
 				{
 					HtmlTextWriter writer = null;
@@ -62,7 +62,7 @@ namespace IxlaZo.Web
 						writer.WriteLine("<HTML>");
 						writer.WriteLine("<HEAD>");
 						writer.Write("   <link href=\"");
-						writer.Write(virtualServerName);
+						writer.Write(virtualServerName.TrimEnd('/'));
 						writer.WriteLine("/styles.css\" rel=\"stylesheet\" type=\"text/css\">");
 						writer.WriteLine("</HEAD>");
 						writer.WriteLine("<BODY>");
@@ -163,7 +163,12 @@ namespace IxlaZo.Web
 
 			//post content ... derived classes may write user controls inside the OnInit method.
 			if( IncludePreAndPostContent() && PostcontentControl() != null )
-				Controls.Add( LoadControl(virtualServerName + PostcontentControl()) );
+				Controls.Add( LoadControl(JoinVirtualPath(virtualServerName, PostcontentControl())) );
+		}
+
+		private static string JoinVirtualPath(string basePath, string relativePath)
+		{
+			return basePath.TrimEnd('/') + "/" + relativePath.TrimStart('/');
 		}
 	}
 }
