@@ -195,6 +195,13 @@ public class CollectionCodeGenerator : SourceCutter.Generators.IModelCodeGenerat
             writer.WriteLine("\t\tEnd Sub");
             writer.WriteLine();
 
+            writer.WriteLine("\t\tProtected Overrides Sub OnClearComplete()");
+            writer.WriteLine("\t\t\tMyBase.OnClearComplete()");
+            writer.WriteLine();
+            writer.WriteLine("\t\t\tRaiseEvent ListChanged(Me, New ListChangedEventArgs(ListChangedType.Reset, -1))");
+            writer.WriteLine("\t\tEnd Sub");
+            writer.WriteLine();
+
             // IValidatedList Interface
 
             writer.WriteLine("\t\tPublic Sub SetAllowNew(ByVal value As Boolean) Implements IxlaZo.Grid.IValidatedList.SetAllowNew");
