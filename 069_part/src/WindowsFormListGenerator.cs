@@ -116,6 +116,7 @@ public class WindowsFormListGenerator : IFormUserInterfaceCodeGenerator {
             // This flag is true only until the first primary key column has been appended to keys,
             // so no separator is written before it.
             bool firstKey = true;
+            Hashtable declaredLookupFields = new Hashtable();
 	        /**
 	         * Generate the member variables holding the original primary keys
 	         * and the collections for the lookup columns.
@@ -143,7 +144,8 @@ public class WindowsFormListGenerator : IFormUserInterfaceCodeGenerator {
 
                 // Each lookup column gets a field holding its lookup list. The field is filled in
                 // LoadTable and used as the combo column's DataSource in getDataGridTableStyle.
-                if (field.Lookup != null) {
+                if (field.Lookup != null && !declaredLookupFields.ContainsKey(field.Lookup.Model.CollectionClass.InstanceVariableName)) {
+                    declaredLookupFields.Add(field.Lookup.Model.CollectionClass.InstanceVariableName, field.Lookup.Model.CollectionClass.InstanceVariableName);
                     fs.Write("		private ");
                     // The declared type follows the lookup model's UseStrongCollections setting,
                     // and must match what the lookup data-access class's List method returns.
@@ -579,10 +581,12 @@ public class WindowsFormListGenerator : IFormUserInterfaceCodeGenerator {
             fs.Write(" = new ");
             fs.Write(dao.ClassName);
             fs.WriteLine("(dbManager);");
-            // A lookup data-access object is created for each lookup column. Two columns with the
-            // same lookup therefore produce two declarations of the same variable name.
+            // A lookup data-access object is created for each distinct lookup. Two columns with the
+            // same lookup share one declaration of the variable.
+            Hashtable declaredLookupDaos = new Hashtable();
             foreach (TableColumn field in model.Table.Columns) {
-                if (field.Lookup != null) {
+                if (field.Lookup != null && !declaredLookupDaos.ContainsKey(field.Lookup.Dao.InstanceVariableName)) {
+                    declaredLookupDaos.Add(field.Lookup.Dao.InstanceVariableName, field.Lookup.Dao.InstanceVariableName);
                     fs.Write("				");
                     fs.Write(field.Lookup.Dao.ClassName);
                     fs.Write(" ");
