@@ -294,8 +294,8 @@ namespace SourceCutter.Generators
 					outputStream.Write(model.SearchClass.InstanceVariableName);
 					outputStream.WriteLine(");");
 				}
-				// When the filter parameter is missing and no search runs, the collection variable
-				// keeps the null it is declared with. The emitted chain has no final else in this case.
+				// When the filter parameter is missing and no search runs, the final else loads the
+				// unfiltered list.
 				if (asp.ListFilter != null)
 				{
 					if (asp.IncludeSearch)
@@ -326,6 +326,16 @@ namespace SourceCutter.Generators
 					//Convert to the appropriate type
 					outputStream.Write(DotNetHelper.getTypeFromString(filterColumn.LanguageDataType, "Request.Params[" + NameHelper.convertCodeNameToConstantName(filterColumn.CodeVariableName) + "_PARAM]"));
 					outputStream.WriteLine(");");
+					outputStream.WriteLine("				}");
+					outputStream.WriteLine("				else");
+					outputStream.WriteLine("				{");
+					outputStream.Write("					");
+					outputStream.Write(COLLECTION_INSTANCE_VARIABLE_NAME);
+					outputStream.Write(" = ");
+					outputStream.Write(DAO_INSTANCE_VARIABLE_NAME);
+					outputStream.Write(".List");
+					outputStream.Write(CLASS_NAME_PLURAL);
+					outputStream.WriteLine("();");
 				}
 				else 
 				{

@@ -376,30 +376,29 @@ public class JSFListBeanCodeGenerator : SourceCutter.Generators.IJsfUserInterfac
 					sw.Write(JavaHelper.GetTypeFromString(col.LanguageDataType,"FacesRequestHelper.getStringParameter(" + NameHelper.convertCodeNameToConstantName(col.CodeVariableName) + "_PARAM)"));
 					sw.WriteLine("));");
 				}
-			} else {				
-				if (jsf.IncludeSearch) {
-					sw.WriteLine("				}");
-					sw.WriteLine("				else");
-					sw.WriteLine("				{");
-				}
-				
-				if (model.UseStrongCollections) {
-					sw.Write("					");
-					sw.Write(model.CollectionClass.InstanceVariableName);
-					sw.Write(" = ");
-					sw.Write(dao.InstanceVariableName);
-					sw.Write(".list");
-					sw.Write(model.ClassNamePlural);
-					sw.WriteLine("().toList();");
-				} else {
-					sw.Write("					");
-					sw.Write(model.CollectionClass.InstanceVariableName);
-					sw.Write(" = new ArrayList(");
-					sw.Write(dao.InstanceVariableName);
-					sw.Write(".list");
-					sw.Write(model.ClassNamePlural);
-					sw.WriteLine("());");
-				}
+			}
+			// Without a filter parameter or search, the unfiltered list is loaded.
+			if (jsf.IncludeSearch || jsf.ListFilter != null) {
+				sw.WriteLine("				}");
+				sw.WriteLine("				else");
+				sw.WriteLine("				{");
+			}
+			if (model.UseStrongCollections) {
+				sw.Write("					");
+				sw.Write(model.CollectionClass.InstanceVariableName);
+				sw.Write(" = ");
+				sw.Write(dao.InstanceVariableName);
+				sw.Write(".list");
+				sw.Write(model.ClassNamePlural);
+				sw.WriteLine("().toList();");
+			} else {
+				sw.Write("					");
+				sw.Write(model.CollectionClass.InstanceVariableName);
+				sw.Write(" = new ArrayList(");
+				sw.Write(dao.InstanceVariableName);
+				sw.Write(".list");
+				sw.Write(model.ClassNamePlural);
+				sw.WriteLine("());");
 			}
 			
 			// This closes the block opened by the search or filter branch. With neither option

@@ -29,7 +29,7 @@ namespace Tests.Generators
 			"<asp:dropdownlist id=\"ddlCategoryID\"", "<asp:checkbox id=\"cbDiscontinued\"", "ControlToValidate=\"tbReleaseDate\" Type=\"Date\"", "</asp:Content>", "!rfvCategoryID")]
 		// list
 		[InlineData("005", "Product", ".cs", "public partial class ProductList : System.Web.UI.Page", "ICollection productCollection = null;",
-			"else if (Request.Params[CATEGORY_ID_PARAM] != null)", "NullableInt.Parse(Request.Params[CATEGORY_ID_PARAM]));",
+			"else if (Request.Params[CATEGORY_ID_PARAM] != null)", "NullableInt.Parse(Request.Params[CATEGORY_ID_PARAM]));", "productCollection = productDao.ListProducts();",
 			"private const int VIEW_LINK_COLUMN = 6;", "private const int DELETE_LINK_COLUMN = 8;", "productID = (int)dgProducts.DataKeys[e.Item.ItemIndex];",
 			"protected String GetCategoryCategoryName(NullableInt categoryID)", "categoryCollectionDictionary, \"CategoryName\");")]
 		[InlineData("006", "Product", ".vb", "Partial Class ProductList", "Protected categoryCollectionDictionary As CategoryDictionary",
