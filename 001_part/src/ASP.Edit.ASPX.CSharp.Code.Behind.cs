@@ -425,12 +425,15 @@ public void generateCode(
             tw.WriteLine("		{");
             tw.WriteLine("			DatabaseManager dbManager = new DatabaseManager();");
 
+            // Columns that share a lookup model share its collection and DAO variables.
+            Hashtable declaredVariables = new Hashtable();
             foreach (SourceCutter.Models.TableColumn tableColumn in model.Table.Columns) {
 
                 // Hidden lookup columns have no drop-down list, so they get no collection, DAO or
                 // binding. The collections are declared outside the try block so they can be used
                 // after the finally.
-                if (tableColumn.Lookup != null && !tableColumn.IsHidden) {
+                if (tableColumn.Lookup != null && !tableColumn.IsHidden && !declaredVariables.ContainsKey(tableColumn.Lookup.Model.CollectionClass.InstanceVariableName)) {
+                    declaredVariables.Add(tableColumn.Lookup.Model.CollectionClass.InstanceVariableName, null);
                     tw.Write("			ICollection ");
                     tw.Write(tableColumn.Lookup.Model.CollectionClass.InstanceVariableName);
                     tw.WriteLine(";");
@@ -444,7 +447,8 @@ public void generateCode(
 
             foreach (SourceCutter.Models.TableColumn tableColumn in model.Table.Columns) {
 
-                if (tableColumn.Lookup != null && !tableColumn.IsHidden) {
+                if (tableColumn.Lookup != null && !tableColumn.IsHidden && !declaredVariables.ContainsKey(tableColumn.Lookup.Dao.InstanceVariableName)) {
+                    declaredVariables.Add(tableColumn.Lookup.Dao.InstanceVariableName, null);
 
                     tw.Write("				");
                     tw.Write(tableColumn.Lookup.Dao.ClassName);

@@ -414,11 +414,14 @@ public class ASPEditASPXVBGenerator : IAspUserInterfaceCodeGenerator
 
 				    wrt.WriteLine("			Dim dbManager as New DatabaseManager");
                     
-                    // Go through the table to define the lookup collections
+                    // Go through the table to define the lookup collections; columns that
+                    // share a lookup model share its collection and DAO variables.
+                    Hashtable declaredVariables = new Hashtable();
 				    foreach (TableColumn col in model.Table.Columns) 
 				    {
-                        if (col.Lookup != null  &&  ! col.IsHidden)
+                        if (col.Lookup != null  &&  ! col.IsHidden  &&  ! declaredVariables.ContainsKey(col.Lookup.Model.CollectionClass.InstanceVariableName))
                         {
+                            declaredVariables.Add(col.Lookup.Model.CollectionClass.InstanceVariableName, null);
                             wrt.Write("			Dim ");			
                             wrt.Write(col.Lookup.Model.CollectionClass.InstanceVariableName);	
                             wrt.WriteLine(" As ICollection");			
@@ -435,8 +438,9 @@ public class ASPEditASPXVBGenerator : IAspUserInterfaceCodeGenerator
                     // Go through the table to define the lookup DAOs
 				    foreach (TableColumn col in model.Table.Columns) 
 				    {
-                        if (col.Lookup != null  &&  ! col.IsHidden)
+                        if (col.Lookup != null  &&  ! col.IsHidden  &&  ! declaredVariables.ContainsKey(col.Lookup.Dao.InstanceVariableName))
                         {
+                            declaredVariables.Add(col.Lookup.Dao.InstanceVariableName, null);
 				            wrt.Write("				Dim ");			
 				            wrt.Write(col.Lookup.Dao.InstanceVariableName);
 				            wrt.Write(" As New ");			

@@ -262,13 +262,16 @@ public class ASPEditASPXVBGenerator: IAspUserInterfaceCodeGenerator
         writer.WriteLine ("\t\tPrivate Sub InitForm()");
         writer.WriteLine ("\t\t\tDim dbManager as New DatabaseManager");
 
+        // Columns that share a lookup model share its collection and DAO variables.
+        Hashtable declaredVariables = new Hashtable();
         foreach (TableColumn column in model.Table.Columns)
         {
           // Only visible lookup columns have a drop-down to fill. Hidden lookups are skipped in
           // each of the four loops below so that the declarations, DAOs, list calls and bindings
           // stay in step.
-          if (column.Lookup != null && !column.IsHidden)
+          if (column.Lookup != null && !column.IsHidden && !declaredVariables.ContainsKey(column.Lookup.Model.CollectionClass.InstanceVariableName))
           {
+            declaredVariables.Add(column.Lookup.Model.CollectionClass.InstanceVariableName, null);
             writer.Write ("\t\t\tDim ");
             writer.Write (column.Lookup.Model.CollectionClass.InstanceVariableName);
             writer.WriteLine (" As ICollection");
@@ -280,8 +283,9 @@ public class ASPEditASPXVBGenerator: IAspUserInterfaceCodeGenerator
 
         foreach (TableColumn column in model.Table.Columns)
         {
-          if (column.Lookup != null && !column.IsHidden)
+          if (column.Lookup != null && !column.IsHidden && !declaredVariables.ContainsKey(column.Lookup.Dao.InstanceVariableName))
           {
+            declaredVariables.Add(column.Lookup.Dao.InstanceVariableName, null);
             writer.Write ("\t\t\t\tDim ");
             writer.Write (column.Lookup.Dao.InstanceVariableName);
             writer.Write (" As New ");

@@ -149,11 +149,14 @@ namespace SourceCutter.Generators
 
 				// Each lookup column gets a dictionary field named after the lookup collection
 				// instance name plus "Dictionary". Page_Load fills it and the lookup text methods
-				// and sorting read from it.
+				// and sorting read from it. Columns that share a lookup model share the field, its DAO
+				// and, with the same type, its GetXxx method.
+				Hashtable declaredMembers = new Hashtable();
 				foreach (TableColumn column in model.Table.Columns)
 				{
-					if (column.Lookup != null)
+					if (column.Lookup != null && !declaredMembers.ContainsKey(column.Lookup.Model.CollectionClass.InstanceVariableName))
 					{
+						declaredMembers.Add(column.Lookup.Model.CollectionClass.InstanceVariableName, null);
 						outputStream.Write("		protected ");
 						outputStream.Write(column.Lookup.Model.UseStrongCollections ?
 							column.Lookup.Model.DictionaryClass.ClassName :
@@ -256,8 +259,9 @@ namespace SourceCutter.Generators
 				// the single CloseConnection in the finally block covers every one of them.
 				foreach (TableColumn column in model.Table.Columns)
 				{
-					if (column.Lookup != null)
+					if (column.Lookup != null && !declaredMembers.ContainsKey(column.Lookup.Dao.InstanceVariableName))
 					{
+						declaredMembers.Add(column.Lookup.Dao.InstanceVariableName, null);
 						outputStream.Write("				");
 						outputStream.Write(column.Lookup.Dao.ClassName);
 						outputStream.Write(" ");
@@ -632,8 +636,9 @@ namespace SourceCutter.Generators
 				// object or a null text field returns null.
 				foreach (TableColumn column in model.Table.Columns)
 				{
-					if (column.Lookup != null)
+					if (column.Lookup != null && !declaredMembers.ContainsKey(column.Lookup.Model.ClassName + column.LookupTextField + " " + column.LanguageDataType))
 					{
+						declaredMembers.Add(column.Lookup.Model.ClassName + column.LookupTextField + " " + column.LanguageDataType, null);
 						dataType = column.LanguageDataType;
 						isDataTypeNullable = DotNetHelper.IsNullableType(dataType);
 						isDataTypeNullableWithHasValue = DotNetHelper.IsIRazorNullableType(dataType);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Data;
 using System.Text;
 
@@ -117,12 +118,15 @@ public class ASPListASPXVBGenerator : IAspUserInterfaceCodeGenerator
 			}
 			sw.WriteLine("\t\t");
 			sw.WriteLine(FileHelper.WriteUserCodeSection("Custom Member Variables", model.ProgrammingLanguage, app));
-			// One dictionary field per lookup column. Page_Load fills it, and the get...Text
-			// functions and lookup sorting read it.
+			// One dictionary field per lookup model. Page_Load fills it, and the get...Text
+			// functions and lookup sorting read it. Columns that share a lookup model share the
+			// field, its DAO and, with the same type, its function.
+			Hashtable declaredMembers = new Hashtable();
 			foreach (TableColumn c in model.Table.Columns)
 			{
-				if (c.Lookup != null)
+				if (c.Lookup != null && !declaredMembers.ContainsKey(c.Lookup.Model.CollectionClass.InstanceVariableName))
 				{
+					declaredMembers.Add(c.Lookup.Model.CollectionClass.InstanceVariableName, null);
 					sw.Write("\t\tProtected ");
 					sw.Write(c.Lookup.Model.CollectionClass.InstanceVariableName);
 					sw.Write("Dictionary As ");
@@ -241,8 +245,9 @@ public class ASPListASPXVBGenerator : IAspUserInterfaceCodeGenerator
 			// closes one connection for all of them.
 			foreach (TableColumn c in model.Table.Columns)
 			{
-				if (c.Lookup != null)
+				if (c.Lookup != null && !declaredMembers.ContainsKey(c.Lookup.Dao.InstanceVariableName))
 				{
+					declaredMembers.Add(c.Lookup.Dao.InstanceVariableName, null);
 					sw.Write("\t\t\t\tDim ");
 					sw.Write(c.Lookup.Dao.InstanceVariableName);
 					sw.Write(" As New ");
@@ -562,8 +567,9 @@ public class ASPListASPXVBGenerator : IAspUserInterfaceCodeGenerator
 			#region Lookup Text Functions
 			foreach (TableColumn c in model.Table.Columns)
 			{
-				if (c.Lookup != null)
+				if (c.Lookup != null && !declaredMembers.ContainsKey(c.Lookup.Model.ClassName + c.LookupTextField + " " + c.LanguageDataType))
 				{		
+					declaredMembers.Add(c.Lookup.Model.ClassName + c.LookupTextField + " " + c.LanguageDataType, null);
 					String codeType = c.LanguageDataType;
 					// Nullable parameters get a Nothing guard. IRazor nullable types also need
 					// .Value to get the dictionary key.

@@ -236,10 +236,13 @@ public class ASPSearchASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerator
 				// One DatabaseManager serves every lookup DAO; the emitted finally closes its
 				// connection even if a list call fails, before the drop-downs are bound.
 				writer.WriteLine("			DatabaseManager dbManager = new DatabaseManager();");
+				// Columns that share a lookup model share its collection and DAO variables.
+				Hashtable declaredVariables = new Hashtable();
 				foreach(TableColumn tc in model.Table.Columns)
 				{
-					if(tc.Lookup != null && tc.SearchTypeId != (int)SearchType.NoSearch && !tc.IsHiddenInSearch)
+					if(tc.Lookup != null && tc.SearchTypeId != (int)SearchType.NoSearch && !tc.IsHiddenInSearch && !declaredVariables.ContainsKey(tc.Lookup.Model.CollectionClass.InstanceVariableName))
 					{
+						declaredVariables.Add(tc.Lookup.Model.CollectionClass.InstanceVariableName, null);
 						// Collection variables are declared outside the try so the binding code
 						// after the finally can still see them.
 						writer.Write("			ICollection ");
@@ -253,8 +256,9 @@ public class ASPSearchASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerator
 				writer.WriteLine("			{");
 				foreach(TableColumn tc in model.Table.Columns)
 				{
-					if(tc.Lookup != null && tc.SearchTypeId != (int)SearchType.NoSearch && !tc.IsHiddenInSearch)
+					if(tc.Lookup != null && tc.SearchTypeId != (int)SearchType.NoSearch && !tc.IsHiddenInSearch && !declaredVariables.ContainsKey(tc.Lookup.Dao.InstanceVariableName))
 					{
+						declaredVariables.Add(tc.Lookup.Dao.InstanceVariableName, null);
 						writer.Write("				");
 						writer.Write(tc.Lookup.Dao.ClassName);
 						writer.Write(" ");

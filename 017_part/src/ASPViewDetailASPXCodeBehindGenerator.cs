@@ -278,14 +278,17 @@ public class ASPViewDetailASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerat
                 outFile.WriteLine("");
 
                 // Lookup helper methods are written only when at least one column has a Lookup.
-                // Any such column produces one Get...Lookup method named after its lookup class.
+                // Each lookup class gets one Get...Lookup method, named after it, which columns
+                // sharing that class share.
                 if (hasLookupFields)
                 {
                     // write methods to get "Lookup" values
+                    Hashtable lookupMethods = new Hashtable();
                     foreach (TableColumn column in model.Table.Columns)
                     {
-                        if (column.Lookup != null)
+                        if (column.Lookup != null && !lookupMethods.ContainsKey(column.Lookup.Model.ClassName))
                         {
+                            lookupMethods.Add(column.Lookup.Model.ClassName, null);
                             dataTypeNetPrimitive = column.LanguageDataType;
                             // Unlike the Page_Load step, Nullable types also count here, because
                             // this flag decides whether the lookup's text field gets its own null

@@ -223,16 +223,17 @@ public class ASPViewDetailASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerat
             // lookup functions
             if (hasLookup)
             {
+                Hashtable lookupFunctions = new Hashtable();
                 foreach (TableColumn column in model.Table.Columns)
                 {
-                    if (column.Lookup != null)
+                    if (column.Lookup != null && !lookupFunctions.ContainsKey(column.Lookup.Model.ClassName))
                     {
+                        lookupFunctions.Add(column.Lookup.Model.ClassName, null);
                         dataType = column.LanguageDataType;
                         ClassDefinition lookupModel = (ClassDefinition)column.Lookup.Model;
                         ClassDefinition lookupDao = (ClassDefinition)column.Lookup.Dao;
-                        // One function is written per lookup column and named after the lookup
-                        // class, so two columns that look up the same class produce two functions
-                        // with the same name.
+                        // One function is written per lookup class and named after it; columns
+                        // that look up the same class share it.
                         writer.Write("\t\tPrivate Function Get");
                         writer.Write(lookupModel.ClassName);
                         writer.Write("Lookup(ByVal dbManager As DatabaseManager, ");

@@ -157,14 +157,16 @@ public class JSPRequestCommandCodeGenerator : IJspUserInterfaceCodeGenerator
             
             // This single pass both finds the list-filter column and declares two attribute
             // constants per lookup column. One names the full lookup list used by the forms; the
-            // other, ending in "Map", names the dictionary used by the list.
+            // other, ending in "Map", names the dictionary used by the list. Columns that share
+            // a lookup model share its constants, and below its DAO and dictionary variables.
+            HashSet<string> declared = new HashSet<string>();
             foreach (TableColumn col in model.Table.Columns)
             {
                 if (col.Name == jsp.ListFilter)
                 {
                     dateColumn = col;
                 }
-                if (col.Lookup != null)
+                if (col.Lookup != null && declared.Add(col.Lookup.Model.CollectionClass.InstanceVariableName))
                 {
                     writer.Write("\tpublic final static String ");
                     writer.Write(NameHelper.convertCodeNameToConstantName(
@@ -517,7 +519,7 @@ public class JSPRequestCommandCodeGenerator : IJspUserInterfaceCodeGenerator
             {
                 // Hidden lookup columns get no option list, since the form shows no selector for
                 // them.
-                if (col.Lookup != null && !col.IsHidden)
+                if (col.Lookup != null && !col.IsHidden && declared.Add("form " + col.Lookup.Dao.InstanceVariableName))
                 {
                     writer.Write("\t\t");
                     writer.Write(col.Lookup.Dao.ClassName);
@@ -1027,7 +1029,11 @@ public class JSPRequestCommandCodeGenerator : IJspUserInterfaceCodeGenerator
                 // Only lookup columns shown in the list load a dictionary map, which is used to
                 // display the lookup text in place of the stored key. The map is also passed to
                 // the sort method when the column is sortable.
-                if (col.Lookup != null && col.IsInList)
+                if (col.IsSortable && col.Lookup != null && col.IsInList && declared.Add("sort " + col.Lookup.Model.DictionaryClass.InstanceVariableName))
+                {
+                    sortParams = sortParams + ", " + col.Lookup.Model.DictionaryClass.InstanceVariableName;
+                }
+                if (col.Lookup != null && col.IsInList && declared.Add("list " + col.Lookup.Dao.InstanceVariableName))
                 {
                     writer.Write("\t\t\t");
                     writer.Write(col.Lookup.Dao.ClassName);
@@ -1036,10 +1042,6 @@ public class JSPRequestCommandCodeGenerator : IJspUserInterfaceCodeGenerator
                     writer.Write(" = new ");
                     writer.Write(col.Lookup.Dao.ClassName);
                     writer.WriteLine("(dbManager);");
-                    if (col.IsSortable)
-                    {
-                        sortParams = sortParams + ", " + col.Lookup.Model.DictionaryClass.InstanceVariableName;
-                    }
                     writer.Write("\t\t\tMap ");
                     writer.Write(col.Lookup.Model.DictionaryClass.InstanceVariableName);
                     writer.Write(" = ");
@@ -1257,7 +1259,7 @@ public class JSPRequestCommandCodeGenerator : IJspUserInterfaceCodeGenerator
                 // The search form only loads lookup lists for columns that take part in search.
                 foreach (TableColumn col in model.Table.Columns)
                 {
-                    if (col.Lookup != null && col.SearchTypeId != 0)
+                    if (col.Lookup != null && col.SearchTypeId != 0 && declared.Add("search " + col.Lookup.Dao.InstanceVariableName))
                     {
                         writer.Write("\t\t");
                         writer.Write(col.Lookup.Dao.ClassName);
@@ -1443,9 +1445,10 @@ public class JSPRequestCommandCodeGenerator : IJspUserInterfaceCodeGenerator
                 // must match sortParams built at 944, or the generated call and method signatures
                 // will differ.
                 string extraParams = "";
+                HashSet<string> sortDictionaries = new HashSet<string>();
                 foreach (TableColumn col in model.Table.Columns)
                 {
-                    if (col.IsSortable && col.Lookup != null && col.IsInList)
+                    if (col.IsSortable && col.Lookup != null && col.IsInList && sortDictionaries.Add(col.Lookup.Model.DictionaryClass.InstanceVariableName))
                     {
                         extraParams = extraParams + ", Map " + col.Lookup.Model.DictionaryClass.InstanceVariableName;
                     }

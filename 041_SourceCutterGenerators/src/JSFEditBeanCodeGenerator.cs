@@ -91,6 +91,8 @@ namespace SourceCutter.Generators
                 
                 StringBuilder paramCheck = new StringBuilder();
                 bool firstPrimaryKey = true;
+                // Columns that share a lookup model share its select items field, load and accessors.
+                HashSet<string> declaredLookups = new HashSet<string>();
 
                 foreach (TableColumn column in model.Table.Columns)
                 {
@@ -110,7 +112,7 @@ namespace SourceCutter.Generators
                             ")");
                         firstPrimaryKey = false;
                     }
-                    if (column.Lookup != null)
+                    if (column.Lookup != null && declaredLookups.Add("field " + column.Lookup.Model.InstanceVariableName))
                     {
                         // If we have at least one lookup value, the query list will be necessary for the constructor.
                         writer.WriteLine("	private List " + column.Lookup.Model.InstanceVariableName + "SelectItems;");
@@ -217,7 +219,7 @@ namespace SourceCutter.Generators
                     writer.WriteLine("	private void loadLookups(DatabaseManager dbManager) throws Exception {");
                     foreach (TableColumn column in model.Table.Columns)
                     {
-                        if (column.Lookup != null && column.IsHidden == false)
+                        if (column.Lookup != null && column.IsHidden == false && declaredLookups.Add("load " + column.Lookup.Model.InstanceVariableName))
                         {
                             writer.WriteLine("		" + column.Lookup.Dao.ClassName + " " + column.Lookup.Dao.InstanceVariableName + " = new " + column.Lookup.Dao.ClassName + "(dbManager);");
                             writer.WriteLine("		/* Set " + column.Lookup.Model.CollectionClass.InstanceVariableName + " attribute. */");
@@ -233,7 +235,7 @@ namespace SourceCutter.Generators
                     // Write getter and setter methods for context specific list lookup values.
                     foreach (TableColumn column in model.Table.Columns)
                     {
-                        if (column.Lookup != null && column.IsHidden == false)
+                        if (column.Lookup != null && column.IsHidden == false && declaredLookups.Add("accessor " + column.Lookup.Model.ClassName))
                         {                      
                             writer.WriteLine("	/**");
                             writer.WriteLine("	 * Accessor for " + column.Lookup.Model.ClassName + " SelectItems.");

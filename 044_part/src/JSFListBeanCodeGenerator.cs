@@ -161,6 +161,9 @@ public class JSFListBeanCodeGenerator : SourceCutter.Generators.IJsfUserInterfac
 			// "?finishUrl=" + enc(url) + "&id=" + enc(...) + "&code=" + enc(...).
 			keyBuilder.Append("\"?finishUrl=\" + URLEncoder.encode(getFinishUrl(), \"UTF-8\") ");
 			
+			// Columns that share a lookup model share its dictionary field, its load and its
+			// accessor.
+			HashSet<string> declaredLookups = new HashSet<string>();
 			foreach (TableColumn column in model.Table.Columns) {
 				string type = column.LanguageDataType;
 
@@ -171,7 +174,7 @@ public class JSFListBeanCodeGenerator : SourceCutter.Generators.IJsfUserInterfac
 				}
 
 				// Add a dictionary map for lookup fields
-				if (column.Lookup != null && column.IsInList) {
+				if (column.Lookup != null && column.IsInList && declaredLookups.Add("field " + column.Lookup.Model.DictionaryClass.InstanceVariableName)) {
 					// This field, the dictionary load in loadData and the accessor near the end
 					// all test Lookup != null && IsInList. The three conditions must stay
 					// identical, or the generated bean refers to a field or method that was never
@@ -409,7 +412,7 @@ public class JSFListBeanCodeGenerator : SourceCutter.Generators.IJsfUserInterfac
 			
 			string dictionaries = "";
 			foreach (TableColumn column in model.Table.Columns) {
-				if (column.Lookup != null && column.IsInList) {
+				if (column.Lookup != null && column.IsInList && declaredLookups.Add("load " + column.Lookup.Dao.InstanceVariableName)) {
 					sw.Write("				");
 					sw.Write(column.Lookup.Dao.ClassName);
 					sw.Write(" ");
@@ -555,7 +558,7 @@ public class JSFListBeanCodeGenerator : SourceCutter.Generators.IJsfUserInterfac
 			}
 			
 			foreach (TableColumn column in model.Table.Columns) {
-				if (column.Lookup != null && column.IsInList) {
+				if (column.Lookup != null && column.IsInList && declaredLookups.Add("accessor " + column.Lookup.Model.CollectionClass.InstanceVariableName)) {
 					sw.WriteLine("	/**");
 					sw.Write("	 * Accessor method to get Map of lookup values for ");
 					sw.Write(column.DisplayLabel);

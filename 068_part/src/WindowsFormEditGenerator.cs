@@ -385,13 +385,15 @@ public class WindowsFormEditGenerator : IFormUserInterfaceCodeGenerator
 			// Every lookup list is loaded through one connection, which the finally block emitted
 			// below closes even if a List call throws.
 			sw.WriteLine("			DatabaseManager dbManager = new DatabaseManager();");
+			Hashtable declaredVariables = new Hashtable();
 			foreach (TableColumn col in model.Table.Columns ) {
 			// Only visible lookup columns get a collection, a DAO and a combo box. The same filter
 			// appears in each of the three loops that follow.
-			if(!col.IsHidden && col.Lookup != null) {
+			if(!col.IsHidden && col.Lookup != null && !declaredVariables.ContainsKey(col.Lookup.Model.CollectionClass.InstanceVariableName)) {
+					declaredVariables.Add(col.Lookup.Model.CollectionClass.InstanceVariableName, null);
 					sw.Write("			ICollection ");
 					// The local's name comes from the lookup model's collection class. Two columns
-					// that share a lookup model would emit duplicate declarations.
+					// that share a lookup model share the declaration.
 					sw.Write(col.Lookup.Model.CollectionClass.InstanceVariableName);					
 					sw.WriteLine(";");				
 				}
@@ -400,7 +402,8 @@ public class WindowsFormEditGenerator : IFormUserInterfaceCodeGenerator
 			sw.WriteLine("			try");
 			sw.WriteLine("			{");
 			foreach (TableColumn col in model.Table.Columns ) {
-				if(!col.IsHidden && col.Lookup != null) {
+				if(!col.IsHidden && col.Lookup != null && !declaredVariables.ContainsKey(col.Lookup.Dao.InstanceVariableName)) {
+						declaredVariables.Add(col.Lookup.Dao.InstanceVariableName, null);
 						sw.Write("				");						
 						sw.Write(col.Lookup.Dao.ClassName);
 						sw.Write(" ");

@@ -39,9 +39,11 @@ namespace Tests.Generators
 		[Fact]
 		public void GeneratedCSharpCompilesAgainstIxlaZo()
 		{
-			// No plug-in writes the C# search classes, so this run leaves search out.
+			// No plug-in writes the C# search classes, so this run leaves search out. A second
+			// lookup to Category shares the first one's lookup members.
 			string project = Path.GetTempFileName();
-			File.WriteAllText(project, File.ReadAllText(GeneratorHarness.Sample).Replace("IsSearchIncluded=\"true\"", "IsSearchIncluded=\"false\""));
+			File.WriteAllText(project, File.ReadAllText(GeneratorHarness.Sample).Replace("IsSearchIncluded=\"true\"", "IsSearchIncluded=\"false\"")
+				.Replace("<Column Name=\"UnitPrice\"", "<Column Name=\"AltCategoryID\" DbType=\"int\" Lookup=\"Category\" LookupTextField=\"CategoryName\" /><Column Name=\"UnitPrice\""));
 			List<string> sources = new List<string>();
 			try
 			{
