@@ -395,7 +395,7 @@ public class JSPRequestCommandCodeGenerator : IJspUserInterfaceCodeGenerator
                 dataType = col.LanguageDataType;
                 
                 // Validation is only emitted for String, Integer, Date and int columns. Columns of
-                // any other type are set from the request at 338 without a validation check. Only
+                // any other type are set from the request in get...FromRequest without a validation check. Only
                 // String checks also pass the column size as a length limit.
                 if (dataType == "String")
                 {
@@ -921,7 +921,7 @@ public class JSPRequestCommandCodeGenerator : IJspUserInterfaceCodeGenerator
             writer.WriteLine("\t\t\t");
             // The list-building branches share braces across these blocks. With search on, this
             // "if" stays open. It is then closed by the "} else if" for the list filter or the "}
-            // else" for the plain list, and the final brace comes from the block at 940. With
+            // else" for the plain list, and the final brace comes from the closing block below. With
             // neither search nor a filter, the plain list call is emitted with no braces at all.
             if (jsp.IncludeSearch)
             {
@@ -944,7 +944,7 @@ public class JSPRequestCommandCodeGenerator : IJspUserInterfaceCodeGenerator
                 writer.Write(model.SearchClass.InstanceVariableName);
                 writer.WriteLine(");");
             }
-            // dateColumn is only set by the loop at 147 when a column name equals jsp.ListFilter.
+            // dateColumn is only set by the constants loop at the top when a column name equals jsp.ListFilter.
             // This branch relies on that match having been made earlier in this method.
             if (jsp.ListFilter != null)
             {
@@ -1012,7 +1012,7 @@ public class JSPRequestCommandCodeGenerator : IJspUserInterfaceCodeGenerator
             }
 
             // This closes whichever block was opened above. Its condition must stay in step with
-            // the branches that open blocks at 864, 897 and 926.
+            // the search, list-filter and plain-list branches that open blocks.
             if (jsp.IncludeSearch || jsp.ListFilter != null)
             {
                 writer.WriteLine("\t\t\t}"); 
@@ -1021,7 +1021,7 @@ public class JSPRequestCommandCodeGenerator : IJspUserInterfaceCodeGenerator
             writer.WriteLine("\t\t\t");
             // sortParams holds the argument list passed to the sort method, for example ",
             // statusDictionary" for one sortable lookup column. It is built from the same columns,
-            // in the same order and with the same three conditions as extraParams at 1332. That
+            // in the same order and with the same three conditions as extraParams in the sort method. That
             // keeps the call's arguments and the method's parameters lined up one to one.
             string sortParams = "";
             foreach (TableColumn col in model.Table.Columns)
@@ -1442,7 +1442,7 @@ public class JSPRequestCommandCodeGenerator : IJspUserInterfaceCodeGenerator
                 writer.WriteLine("\t}");
                 writer.WriteLine("\t");
                 // Each entry here declares a parameter such as ", Map statusDictionary". The order
-                // must match sortParams built at 944, or the generated call and method signatures
+                // must match sortParams built in the list method, or the generated call and method signatures
                 // will differ.
                 string extraParams = "";
                 HashSet<string> sortDictionaries = new HashSet<string>();

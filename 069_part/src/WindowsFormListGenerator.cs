@@ -13,7 +13,7 @@ public class WindowsFormListGenerator : IFormUserInterfaceCodeGenerator {
         // section.
         app.ExistingUserCodeSections =FileHelper.GetUserCodeSections (outputFilePath, model.ProgrammingLanguage);
         // This overwrites outputFilePath. The only content carried over from the old file is what
-        // line 15 collected into app.ExistingUserCodeSections.
+        // GetUserCodeSections above collected into app.ExistingUserCodeSections.
         StreamWriter fs = new StreamWriter(outputFilePath);
         try {
             String keys = null;
@@ -38,7 +38,7 @@ public class WindowsFormListGenerator : IFormUserInterfaceCodeGenerator {
             // because the generated class is declared inside it. Registering it stops a model,
             // data-access, collection or dictionary namespace that equals it from being imported.
             referencedNamespace = form.ListNamespace;
-            if (referencedNamespace != null) //bug fix for null reference exception
+            if (referencedNamespace != null)
                 referencedNamespaces.Add(referencedNamespace, referencedNamespace);
 
             // Each of the four blocks below writes a using directive only for a non-null namespace
