@@ -34,9 +34,9 @@ public class ASPEditASPXVBGenerator : IAspUserInterfaceCodeGenerator
                 // the column's type has no compare validator, and then no CompareValidator field
                 // is declared.
                 string comparValidType = null; 
-                // The name is misleading. In the Page_Load step this holds the comma-separated
-                // argument list passed to the generated load...Information call, not a namespace.
-                string codeBehindNamespace = string.Empty; 
+                // In the Page_Load step this holds the comma-separated argument list passed to the
+                // generated load...Information call.
+                string primaryKeyArguments = string.Empty; 
 
                 // This is set during the constants loop whenever any column has a lookup. It
                 // decides whether InitForm is generated and called from Page_Init.
@@ -332,7 +332,7 @@ public class ASPEditASPXVBGenerator : IAspUserInterfaceCodeGenerator
                 wrt.WriteLine("				If ADD_MODE_TRUE <> hdnAddMode.Value Then");
                 wrt.WriteLine("");
 				
-                codeBehindNamespace = string.Empty; 
+                primaryKeyArguments = string.Empty; 
                 // first controls the ", " separator, so the argument list is not written with a
                 // leading comma. For two keys A and B the result is "convA, convB".
                 bool first = true; 
@@ -348,7 +348,7 @@ public class ASPEditASPXVBGenerator : IAspUserInterfaceCodeGenerator
                         }
                         else
                         {
-                            codeBehindNamespace += ", "; 
+                            primaryKeyArguments += ", "; 
                         }
                         
                         if (col.IsHidden)
@@ -387,7 +387,7 @@ public class ASPEditASPXVBGenerator : IAspUserInterfaceCodeGenerator
                         // Each key argument is the query-string value converted to the column's
                         // type. Key columns contribute arguments in column order, so that order
                         // must match getPrimaryKeyFunctionParameter.
-                        codeBehindNamespace += DotNetHelper.getTypeFromString(widgetType, "Request.QueryString.Item(" + NameHelper.convertCodeNameToConstantName(col.CodeVariableName) + "_PARAM)"); 
+                        primaryKeyArguments += DotNetHelper.getTypeFromString(widgetType, "Request.QueryString.Item(" + NameHelper.convertCodeNameToConstantName(col.CodeVariableName) + "_PARAM)"); 
 
                     }
                 }
@@ -397,7 +397,7 @@ public class ASPEditASPXVBGenerator : IAspUserInterfaceCodeGenerator
                 wrt.Write("					load");			
                 wrt.Write(model.ClassName);			
                 wrt.Write("Information(");			
-                wrt.Write(codeBehindNamespace);
+                wrt.Write(primaryKeyArguments);
                 wrt.WriteLine(")");			
                 wrt.WriteLine("				End If");
 

@@ -31,7 +31,7 @@ public class ASPViewDetailASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerat
 
         try
         {
-            String dataTypeNetPrimitive;
+            String dataType;
             String primaryKeyParams = String.Empty;
             bool hasLookupFields = false;
 
@@ -151,7 +151,7 @@ public class ASPViewDetailASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerat
                 foreach (TableColumn column in model.Table.Columns)
                 {
                     // get the data type of the property
-                    dataTypeNetPrimitive = column.LanguageDataType;
+                    dataType = column.LanguageDataType;
 
                     // Hidden columns become hidden inputs. Visible columns get both a caption
                     // label and a "Value" label. Columns that are in neither group get no control,
@@ -207,14 +207,14 @@ public class ASPViewDetailASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerat
 
                 foreach (TableColumn column in model.Table.Columns)
                 {
-                    dataTypeNetPrimitive = column.LanguageDataType;
+                    dataType = column.LanguageDataType;
                     
                     if (column.IsPrimaryKeyField)
                     {
                         // String keys are passed from the query string as they are, and every
                         // other key type is wrapped in a Parse call. This value is set again for
                         // each key column, so mixed key types are handled one column at a time.
-                        useDefaultConstructor = dataTypeNetPrimitive == "String" || dataTypeNetPrimitive == "string";
+                        useDefaultConstructor = dataType == "String" || dataType == "string";
 
                         // add separator comma
                         if (isFirst)
@@ -231,7 +231,7 @@ public class ASPViewDetailASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerat
                         // "Code" it gives "Request.QueryString[CODE_PARAM]". Columns are joined
                         // with ", " in table column order, which has to match the parameter order
                         // written by getPrimaryKeyFunctionParameter.
-                        primaryKeyParams = primaryKeyParams + (useDefaultConstructor ? "" : dataTypeNetPrimitive + ".Parse(") + "Request.QueryString[" + NameHelper.convertCodeNameToConstantName(column.CodeVariableName) + "_PARAM]" + (useDefaultConstructor ? "" : ")");
+                        primaryKeyParams = primaryKeyParams + (useDefaultConstructor ? "" : dataType + ".Parse(") + "Request.QueryString[" + NameHelper.convertCodeNameToConstantName(column.CodeVariableName) + "_PARAM]" + (useDefaultConstructor ? "" : ")");
                     }
                 }
 
@@ -289,11 +289,11 @@ public class ASPViewDetailASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerat
                         if (column.Lookup != null && !lookupMethods.ContainsKey(column.Lookup.Model.ClassName))
                         {
                             lookupMethods.Add(column.Lookup.Model.ClassName, null);
-                            dataTypeNetPrimitive = column.LanguageDataType;
+                            dataType = column.LanguageDataType;
                             // Unlike the Page_Load step, Nullable types also count here, because
                             // this flag decides whether the lookup's text field gets its own null
                             // check before ToString.
-                            useDefaultConstructor = dataTypeNetPrimitive.StartsWith("Nullable") || dataTypeNetPrimitive == "String" || dataTypeNetPrimitive == "string";
+                            useDefaultConstructor = dataType.StartsWith("Nullable") || dataType == "String" || dataType == "string";
 
                             outFile.Write("\t\tprivate String Get");
                             outFile.Write(column.Lookup.Model.ClassName);
@@ -412,11 +412,11 @@ public class ASPViewDetailASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerat
                 foreach (TableColumn column in model.Table.Columns)
                 {
                     // get the data type of the property
-                    dataTypeNetPrimitive = column.LanguageDataType;
+                    dataType = column.LanguageDataType;
 
                     // For nullable properties the assignment is wrapped in a null check, so a null
                     // value leaves the control at its markup default instead of throwing.
-                    bool isNullable = DotNetHelper.IsNullableType(dataTypeNetPrimitive);
+                    bool isNullable = DotNetHelper.IsNullableType(dataType);
 
                     if (isNullable)
                     {
@@ -460,7 +460,7 @@ public class ASPViewDetailASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerat
                                 // lookup method's non-nullable key parameter. Strings are excluded
                                 // because they are nullable already but have no .Value. The
                                 // surrounding null check written above guards this access.
-                                outFile.Write(column.CodePropertyName + (isNullable && dataTypeNetPrimitive != "String" && dataTypeNetPrimitive != "string" ? ".Value" : ""));
+                                outFile.Write(column.CodePropertyName + (isNullable && dataType != "String" && dataType != "string" ? ".Value" : ""));
                                 outFile.WriteLine(");");
                             }
                             else
@@ -482,7 +482,7 @@ public class ASPViewDetailASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerat
                             }
 
                         }
-                        else if (DotNetHelper.IsBooleanType(dataTypeNetPrimitive))
+                        else if (DotNetHelper.IsBooleanType(dataType))
                         {
                             outFile.Write("lbl");
                             outFile.Write(column.CodePropertyName);
@@ -505,7 +505,7 @@ public class ASPViewDetailASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerat
                             outFile.Write(".");
                             // Dates are shown with ToShortDateString, which follows the server
                             // culture. Other types use ToString.
-                            outFile.Write(DotNetHelper.IsDateType(dataTypeNetPrimitive) ? "ToShortDateString()" : "ToString()");
+                            outFile.Write(DotNetHelper.IsDateType(dataType) ? "ToShortDateString()" : "ToString()");
                             outFile.WriteLine(";");
                         }
                     }

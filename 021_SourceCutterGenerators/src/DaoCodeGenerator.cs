@@ -44,7 +44,7 @@ namespace SourceCutter.Generators
 				// This is the property used as the dictionary key in the generated
 				// GetXxxDictionary methods. It is a single property, so for a composite key only
 				// this one value becomes the key.
-				String determinePrimaryKeyProperty = model.Table.PrimaryKeyProperty;
+				String primaryKeyProperty = model.Table.PrimaryKeyProperty;
 				
 				//Ensure no duplicates
 				Hashtable usedClassNames = new Hashtable();
@@ -300,7 +300,7 @@ namespace SourceCutter.Generators
 				codeOutFile.Write("Hash.Add(next");
 				codeOutFile.Write(model.ClassName);
 				codeOutFile.Write(".");
-				codeOutFile.Write(determinePrimaryKeyProperty);
+				codeOutFile.Write(primaryKeyProperty);
 				codeOutFile.Write(", next");
 				codeOutFile.Write(model.ClassName);
 				codeOutFile.WriteLine(");");
@@ -530,7 +530,7 @@ namespace SourceCutter.Generators
 					codeOutFile.Write("Hash.Add(next");
 					codeOutFile.Write(model.ClassName);
 					codeOutFile.Write(".");
-					codeOutFile.Write(determinePrimaryKeyProperty);
+					codeOutFile.Write(primaryKeyProperty);
 					codeOutFile.Write(", next");
 					codeOutFile.Write(model.ClassName);
 					codeOutFile.WriteLine(");");
@@ -706,7 +706,7 @@ namespace SourceCutter.Generators
 						codeOutFile.Write("Hash.Add(next");
 						codeOutFile.Write(model.ClassName);
 						codeOutFile.Write(".");
-						codeOutFile.Write(determinePrimaryKeyProperty);
+						codeOutFile.Write(primaryKeyProperty);
 						codeOutFile.Write(", next");
 						codeOutFile.Write(model.ClassName);
 						codeOutFile.WriteLine(");");

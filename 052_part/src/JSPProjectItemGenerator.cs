@@ -12,34 +12,34 @@ public class JSPProjectItemGenerator : IJspProjectItemGenerator
         
         // StreamWriter overwrites any existing file and writes UTF-8, matching the encoding
         // declared in the XML prologue.
-        using (var smProjectFile = new StreamWriter(outputFilePath))
+        using (var writer = new StreamWriter(outputFilePath))
         {
-            smProjectFile.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>");
+            writer.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>");
 
             // The DOCTYPE declares the Servlet 2.3 descriptor, whose DTD fixes element order:
             // context-param before servlet, servlet before servlet-mapping.
-            smProjectFile.WriteLine("<!DOCTYPE web-app PUBLIC \"-//Sun Microsystems, Inc.//DTD Web Application 2.3//EN\" \"http://java.sun.com/dtd/web-app_2_3.dtd\">");
-            smProjectFile.WriteLine("<web-app>");
+            writer.WriteLine("<!DOCTYPE web-app PUBLIC \"-//Sun Microsystems, Inc.//DTD Web Application 2.3//EN\" \"http://java.sun.com/dtd/web-app_2_3.dtd\">");
+            writer.WriteLine("<web-app>");
 
-            smProjectFile.WriteLine("    <context-param>        ");
-            smProjectFile.WriteLine("        <param-name>javax.faces.STATE_SAVING_METHOD</param-name>");
-            smProjectFile.WriteLine("        <param-value>client</param-value>");
-            smProjectFile.WriteLine("    </context-param>");
+            writer.WriteLine("    <context-param>        ");
+            writer.WriteLine("        <param-name>javax.faces.STATE_SAVING_METHOD</param-name>");
+            writer.WriteLine("        <param-value>client</param-value>");
+            writer.WriteLine("    </context-param>");
             
-            smProjectFile.WriteLine("    <servlet>");
-            smProjectFile.WriteLine("        <servlet-name>Faces Servlet</servlet-name>");
-            smProjectFile.WriteLine("        <servlet-class>javax.faces.webapp.FacesServlet</servlet-class>");
-            smProjectFile.WriteLine("        <load-on-startup>1</load-on-startup>");
-            smProjectFile.WriteLine("    </servlet>");
-            smProjectFile.WriteLine("    <servlet-mapping>");
+            writer.WriteLine("    <servlet>");
+            writer.WriteLine("        <servlet-name>Faces Servlet</servlet-name>");
+            writer.WriteLine("        <servlet-class>javax.faces.webapp.FacesServlet</servlet-class>");
+            writer.WriteLine("        <load-on-startup>1</load-on-startup>");
+            writer.WriteLine("    </servlet>");
+            writer.WriteLine("    <servlet-mapping>");
             // Must equal the servlet-name above, or the mapping binds to no servlet.
-            smProjectFile.WriteLine("        <servlet-name>Faces Servlet</servlet-name>");
+            writer.WriteLine("        <servlet-name>Faces Servlet</servlet-name>");
             // Only requests under /faces/ reach the Faces servlet, so pages must be linked through
             // that prefix.
-            smProjectFile.WriteLine("        <url-pattern>/faces/*</url-pattern>");
-            smProjectFile.WriteLine("    </servlet-mapping> ");
+            writer.WriteLine("        <url-pattern>/faces/*</url-pattern>");
+            writer.WriteLine("    </servlet-mapping> ");
 
-            smProjectFile.WriteLine("</web-app>");
+            writer.WriteLine("</web-app>");
         }                        
     }
 }

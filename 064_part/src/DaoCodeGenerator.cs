@@ -426,17 +426,17 @@ if (model.IsSearchIncluded){
 }
 // Each column marked IsFoundBy gets its own ListXForY and GetXDictionaryForY pair. These filter on
 // equality with that single column.
-foreach (TableColumn searchablePK in model.Table.Columns){
-	if (searchablePK.IsFoundBy){
+foreach (TableColumn foundByColumn in model.Table.Columns){
+	if (foundByColumn.IsFoundBy){
 		fileWriter.WriteLine("					");
 		fileWriter.Write("		Public Function List");
 		fileWriter.Write(model.Table.CodeVariableNamePlural);
 		fileWriter.Write("For");
-		fileWriter.Write(searchablePK.CodePropertyName);
+		fileWriter.Write(foundByColumn.CodePropertyName);
 		fileWriter.Write("(");
-		fileWriter.Write(searchablePK.CodeVariableName);
+		fileWriter.Write(foundByColumn.CodeVariableName);
 		fileWriter.Write(" As ");
-		fileWriter.Write(searchablePK.FullLanguageType);
+		fileWriter.Write(foundByColumn.FullLanguageType);
 		fileWriter.Write(") As ");
 		fileWriter.WriteLine( model.UseStrongCollections ? model.CollectionClass.ClassName : "ICollection");
 		fileWriter.WriteLine("			Dim sql As String");
@@ -456,9 +456,9 @@ foreach (TableColumn searchablePK in model.Table.Columns){
 			fileWriter.Write(model.Table.NameWithBrackets);
 			fileWriter.WriteLine("\" & _");
 			fileWriter.Write("				\" WHERE ");
-			fileWriter.Write(searchablePK.NameWithBrackets);
+			fileWriter.Write(foundByColumn.NameWithBrackets);
 			fileWriter.Write(" = ");
-			fileWriter.Write(namedParams ? ("@" + searchablePK.BindParameterName) : "?");
+			fileWriter.Write(namedParams ? ("@" + foundByColumn.BindParameterName) : "?");
 			fileWriter.WriteLine("\" & _");
 			fileWriter.Write("				\" ORDER BY ");
 			fileWriter.Write(dao.OrderBy);
@@ -469,7 +469,7 @@ foreach (TableColumn searchablePK in model.Table.Columns){
 			fileWriter.Write(model.Table.NameWithBrackets);
 			fileWriter.WriteLine("\" & _");
 			fileWriter.Write("				");
-			fileWriter.Write("\" WHERE " + searchablePK.NameWithBrackets + " = " + (namedParams ? ("@" + searchablePK.BindParameterName) : "?") + "\"");
+			fileWriter.Write("\" WHERE " + foundByColumn.NameWithBrackets + " = " + (namedParams ? ("@" + foundByColumn.BindParameterName) : "?") + "\"");
 			fileWriter.WriteLine(" ");
 		}
 		fileWriter.WriteLine("				");
@@ -485,12 +485,12 @@ foreach (TableColumn searchablePK in model.Table.Columns){
 		fileWriter.Write("				");
 		fileWriter.Write(helperClass);
 		fileWriter.Write(".Add");
-		fileWriter.Write(searchablePK.LanguageDataType);
+		fileWriter.Write(foundByColumn.LanguageDataType);
 		fileWriter.Write("ToCommand(selectCommand, \"");
-		fileWriter.Write(namedParams ? ("@" + searchablePK.BindParameterName) : "?");
+		fileWriter.Write(namedParams ? ("@" + foundByColumn.BindParameterName) : "?");
 		fileWriter.WriteLine("\", _");
 		fileWriter.Write("						");
-		fileWriter.Write(searchablePK.CodeVariableName);
+		fileWriter.Write(foundByColumn.CodeVariableName);
 		fileWriter.WriteLine(")");
 		fileWriter.WriteLine("				");
 		fileWriter.WriteLine("				dataReader = selectCommand.ExecuteReader");
@@ -515,11 +515,11 @@ foreach (TableColumn searchablePK in model.Table.Columns){
 		fileWriter.Write("		Public Function Get");
 		fileWriter.Write(model.ClassNamePlural);
 		fileWriter.Write("DictionaryFor");
-		fileWriter.Write(searchablePK.CodePropertyName);
+		fileWriter.Write(foundByColumn.CodePropertyName);
 		fileWriter.Write("(");
-		fileWriter.Write(searchablePK.CodeVariableName);
+		fileWriter.Write(foundByColumn.CodeVariableName);
 		fileWriter.Write(" As ");
-		fileWriter.Write(searchablePK.FullLanguageType);
+		fileWriter.Write(foundByColumn.FullLanguageType);
 		fileWriter.Write(") As ");
 		fileWriter.WriteLine( model.UseStrongCollections ? model.DictionaryClass.ClassName : "IDictionary");
 		fileWriter.Write("			Dim ");
@@ -539,9 +539,9 @@ foreach (TableColumn searchablePK in model.Table.Columns){
 		fileWriter.Write(" = List");
 		fileWriter.Write(model.ClassNamePlural);
 		fileWriter.Write("For");
-		fileWriter.Write(searchablePK.CodePropertyName);
+		fileWriter.Write(foundByColumn.CodePropertyName);
 		fileWriter.Write("(");
-		fileWriter.Write(searchablePK.CodeVariableName);
+		fileWriter.Write(foundByColumn.CodeVariableName);
 		fileWriter.WriteLine(")");
 		fileWriter.WriteLine("");
 		fileWriter.Write("			For Each next");

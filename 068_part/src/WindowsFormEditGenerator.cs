@@ -814,10 +814,9 @@ public class WindowsFormEditGenerator : IFormUserInterfaceCodeGenerator
 			int checkBoxWidth = 16;
 			int buttonWidth = 75;
 			int buttonPadding = 8;
-			// Despite its name, currentButtonX is the running y coordinate. Each visible column
-			// advances it by textBoxSkip (24). For example, three visible columns put the buttons
-			// at y = 72.
-			int currentButtonX = 8;
+			// currentY is the running y coordinate. Each visible column advances it by textBoxSkip
+			// (24). For example, three visible columns put the buttons at y = 80.
+			int currentY = 8;
 			int tabIndex = 0;
 			// controlWidth starts at 196, so the form never gets narrower than that, and it grows
 			// to fit the widest control plus 12.
@@ -840,7 +839,7 @@ public class WindowsFormEditGenerator : IFormUserInterfaceCodeGenerator
 					sw.Write(".Location = new System.Drawing.Point(");
 					sw.Write(labelX);
 					sw.Write(", ");
-					sw.Write(currentButtonX);
+					sw.Write(currentY);
 					sw.WriteLine(");");
 
 					sw.Write("			this.lbl");
@@ -892,7 +891,7 @@ public class WindowsFormEditGenerator : IFormUserInterfaceCodeGenerator
 						sw.Write(".Location = new System.Drawing.Point(");
 						sw.Write(controlX);
 						sw.Write(", ");
-						sw.Write(currentButtonX);
+						sw.Write(currentY);
 						sw.WriteLine(");");
 						sw.Write("			this.cb");
 						sw.Write(col.CodePropertyName);
@@ -941,7 +940,7 @@ public class WindowsFormEditGenerator : IFormUserInterfaceCodeGenerator
 						sw.Write(".Location = new System.Drawing.Point(");
 						sw.Write(controlX);
 						sw.Write(", ");
-						sw.Write(currentButtonX);
+						sw.Write(currentY);
 						sw.WriteLine(");");			
 						sw.Write("			this.cb");
 						sw.Write(col.CodePropertyName);
@@ -978,7 +977,7 @@ public class WindowsFormEditGenerator : IFormUserInterfaceCodeGenerator
 							sw.Write(".Location = new System.Drawing.Point(");
 							sw.Write(controlX);
 							sw.Write(", ");
-							sw.Write(currentButtonX);
+							sw.Write(currentY);
 							sw.WriteLine(");");			
 							sw.Write("			this.ndtp");
 							sw.Write(col.CodePropertyName);
@@ -1069,7 +1068,7 @@ public class WindowsFormEditGenerator : IFormUserInterfaceCodeGenerator
 							sw.Write(".Location = new System.Drawing.Point(");
 							sw.Write(controlX);
 							sw.Write(", ");
-							sw.Write(currentButtonX);
+							sw.Write(currentY);
 							sw.WriteLine(");");			
 							sw.Write("			this.dtp");
 							sw.Write(col.CodePropertyName);
@@ -1108,7 +1107,7 @@ public class WindowsFormEditGenerator : IFormUserInterfaceCodeGenerator
 						sw.Write(".Location = new System.Drawing.Point(");
 						sw.Write(controlX);
 						sw.Write(", ");
-						sw.Write(currentButtonX);
+						sw.Write(currentY);
 						sw.WriteLine(");");
 						// MaxLength is set only when the column declares a size, so columns
 						// without a size accept text of any length.
@@ -1196,7 +1195,7 @@ public class WindowsFormEditGenerator : IFormUserInterfaceCodeGenerator
 							sw.WriteLine(".Operator = IxlaZo.Validation.ValidationCompareOperator.DataTypeCheck;");
 						}
 					}	
-					currentButtonX += textBoxSkip;
+					currentY += textBoxSkip;
 					// This value feeds only the form width. A 300-pixel text box becomes 312,
 					// which replaces controlWidth if it is larger.
 					currentControlX += 12;
@@ -1232,7 +1231,7 @@ public class WindowsFormEditGenerator : IFormUserInterfaceCodeGenerator
 			// 151, Cancel at 234 and Apply at 317.
 			sw.Write((labelWidth + controlWidth + 24)  - (buttonWidth + buttonPadding) * 3);
 			sw.Write(", ");
-			sw.Write(currentButtonX);
+			sw.Write(currentY);
 			sw.WriteLine(");");
 			sw.WriteLine("			this.btnOk.Name = \"btnOk\";");
 			sw.Write("			this.btnOk.TabIndex = ");
@@ -1247,7 +1246,7 @@ public class WindowsFormEditGenerator : IFormUserInterfaceCodeGenerator
 			sw.Write("			this.btnCancel.Location = new System.Drawing.Point(");			
 			sw.Write((labelWidth + controlWidth + 24) - (buttonWidth + buttonPadding) * 2);
 			sw.Write(", ");
-			sw.Write(currentButtonX);
+			sw.Write(currentY);
 			sw.WriteLine(");");
 			sw.WriteLine("			this.btnCancel.Name = \"btnCancel\";");
 			sw.Write("			this.btnCancel.TabIndex = ");
@@ -1266,7 +1265,7 @@ public class WindowsFormEditGenerator : IFormUserInterfaceCodeGenerator
 			sw.Write("			this.btnApply.Location = new System.Drawing.Point(");
 			sw.Write((labelWidth + controlWidth + 24) - (buttonWidth + buttonPadding));
 			sw.Write(", ");
-			sw.Write(currentButtonX);
+			sw.Write(currentY);
 			sw.WriteLine(");");
 			
 			sw.WriteLine("			this.btnApply.Name = \"btnApply\";");
@@ -1276,7 +1275,7 @@ public class WindowsFormEditGenerator : IFormUserInterfaceCodeGenerator
 			sw.WriteLine("			this.btnApply.Text = \"&Apply\";");
 			// The extra step leaves a row for the buttons. The client height then adds 8 pixels of
 			// margin, and the minimum size adds 38 to cover the window frame.
-			currentButtonX += textBoxSkip;
+			currentY += textBoxSkip;
 
 			//
 			// MAIN FORM PROPERTIES
@@ -1290,12 +1289,12 @@ public class WindowsFormEditGenerator : IFormUserInterfaceCodeGenerator
 			sw.Write("			this.ClientSize = new System.Drawing.Size(");
 			sw.Write((labelWidth + controlWidth + 24));
 			sw.Write(", ");
-			sw.Write((currentButtonX + 8));
+			sw.Write((currentY + 8));
 			sw.WriteLine(");");
 			sw.Write("			this.MinimumSize = new System.Drawing.Size(");
 			sw.Write((labelWidth + controlWidth + 24));
 			sw.Write(", ");
-			sw.Write((currentButtonX + 38));
+			sw.Write((currentY + 38));
 			sw.WriteLine(");");
 			
 			//Add all the controls to the form
