@@ -36,9 +36,7 @@ public class ASPListASPXVBGenerator : IAspUserInterfaceCodeGenerator
 			// Protected members and template pages get Private ones.
 			string protectionScheme = (project.IsMasterPageUsed)?"Protected":"Private";
 			string daoVariableName = dao.InstanceVariableName;
-			string modelVariableName = model.InstanceVariableName;
 			string modelCollectionVariableName = model.CollectionClass.InstanceVariableName;
-			string temporaryVariantVariableName = String.Empty;
 			string classQualifiedName;
 			System.Text.StringBuilder sbAttributes = new System.Text.StringBuilder();
 			TableColumn filterProperty = null;

@@ -21,11 +21,7 @@ public class ASPListASPXVBGenerator : IAspUserInterfaceCodeGenerator
 		try
 		{
 			string daoInstanceName = dao.InstanceVariableName;
-			#pragma warning disable 168, 219
-			string modelInstanceName = model.InstanceVariableName;
 			string modelCollectionInstanceName = model.CollectionClass.InstanceVariableName;
-			string modelCollectionClassName = string.Empty;
-			#pragma warning restore 168, 219
 			string langDataType;
 			TableColumn filterColumn = null;
 			Hashtable usingNamespaceHash = new Hashtable();

@@ -32,7 +32,6 @@ public class ASPViewDetailASPXGenerator : IAspUserInterfaceCodeGenerator
             writer.WriteLine("<table align=\"center\" cellspacing=\"0\" class=\"content\">");
 	            foreach (TableColumn column in model.Table.Columns)
 	            {
-	                string dataType = column.LanguageDataType;
 	                if (column.IsHiddenInView)
 	                {
 	                    // Hidden columns are checked first, so a column flagged both hidden and in

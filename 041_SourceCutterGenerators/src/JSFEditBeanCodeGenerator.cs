@@ -31,7 +31,6 @@ namespace SourceCutter.Generators
             
             try
             {
-                String pageClassName = NameHelper.convertDbNameToCodeName(jsf.AddEditWebPageName, true) + "Bean";
                 String pagePropertyName = NameHelper.convertDbNameToCodeName(jsf.AddEditWebPageName, false) + "Bean";
                 bool containsLookupValues = false;
                 

@@ -75,7 +75,6 @@ public class JSPProjectItemGenerator : IJspProjectItemGenerator
                 }
 
                 JsfParams jsf = tbl.Jsf;
-                ModelParams model = tbl.Model;
 
                 if (jsf.IncludeList == true)
                 {

@@ -30,7 +30,6 @@ public class JSFListCodeGenerator : IJsfUserInterfaceCodeGenerator
 						
             bool isInternationalized = project.IsInternationalized;
             String voName = model.InstanceVariableName;
-            String collectionName = model.CollectionClass.InstanceVariableName;
             // The managed bean name is the code form of ListWebPageName plus "Bean". Every EL
             // expression on the page refers to this name, so the Java bean must be registered
             // under the same name.

@@ -17,7 +17,6 @@ namespace IxlaZo.Grid
 		/// </summary>
 		public static void MaximizeColumnWidths(DataGrid dataGrid, string tableName)
 		{
-			int colNum = dataGrid.TableStyles[tableName].GridColumnStyles.Count;
 			foreach (DataGridColumnStyle dgcs in dataGrid.TableStyles[tableName].GridColumnStyles)
 				DataGridHelper.MaximizeColumnWidth(dataGrid, tableName, dgcs.MappingName);
 		}
