@@ -354,7 +354,7 @@ namespace IxlaZo.Grid
                 {   //...so we recreate it, adding the additional element each time, and reset it.
                     if( this.DataSource is Array )
                     {
-                        Type arrayType = ((Array)this.DataSource).GetType().GetElementType();
+                        Type arrayType = this.DataSource.GetType().GetElementType();
                         ArrayList newList = new ArrayList((Array)this.DataSource);
                         newList.Add( item );
                         this.DataSource = newList.ToArray(arrayType);
@@ -409,7 +409,7 @@ namespace IxlaZo.Grid
                     {   //...so we recreate it, removing the element each time, and reset it.
                         if( this.DataSource is Array )
                         {
-                            Type arrayType = ((Array)this.DataSource).GetType().GetElementType();
+                            Type arrayType = this.DataSource.GetType().GetElementType();
                             ArrayList newList = new ArrayList((Array)this.DataSource);
                             newList.Remove( this.BindingContext[this.DataSource].Current );
                             this.DataSource = newList.ToArray(arrayType);

@@ -165,7 +165,7 @@ namespace IxlaZo.Windows
 						DataGridTextBoxColumn textBoxColumn = (DataGridTextBoxColumn)columnStyle;
 
 						// Trap text-changes in the textbox for this column
-						TextBox columnTextBox = (TextBox)textBoxColumn.TextBox;
+						TextBox columnTextBox = textBoxColumn.TextBox;
 						columnTextBox.TextChanged += new EventHandler(GenericTextChanged);
 					}
 				}

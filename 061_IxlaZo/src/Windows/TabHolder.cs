@@ -22,7 +22,7 @@ namespace IxlaZo.Windows
 		//Constants for space added to center the forms
 		private const int BORDER_WIDTH = 25;
 		private const int BORDER_HEIGHT = 75;
-		private int borderHeight = 75;
+		private int borderHeight = BORDER_HEIGHT;
 		private const int MINIMUM_WIDTH = 500;
 
 		protected System.Windows.Forms.TabControl tcTabs;

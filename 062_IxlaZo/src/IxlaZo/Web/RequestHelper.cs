@@ -87,7 +87,7 @@ namespace IxlaZo.Web
 		{
 			// Params merges query string, form, cookies and server variables, so a same-named
 			// value from any of them can be returned.
-			string strVal = (string)request.Params.Get( paramName );
+			string strVal = request.Params.Get( paramName );
 			
 			// Missing or empty throws System.Exception. Non-numeric text throws FormatException,
 			// and values outside Int32 throw OverflowException.
@@ -107,7 +107,7 @@ namespace IxlaZo.Web
 		{
 			// Returns null for both a missing and an empty parameter, so callers cannot tell them
 			// apart.
-			string strVal = (string)request.Params.Get( paramName );
+			string strVal = request.Params.Get( paramName );
 			
 			if (strVal != null && strVal.Length > 0 ) 
 				return strVal;
