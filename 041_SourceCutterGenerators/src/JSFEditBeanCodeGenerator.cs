@@ -328,7 +328,7 @@ namespace SourceCutter.Generators
                 writer.WriteLine("	public void save" + model.ClassName + "(ActionEvent actionEvent) throws Exception {");
                 writer.WriteLine("");
                 
-                /* Create a StringBuidler instance in case there any primary key fields */
+                /* Create a StringBuilder instance in case there any primary key fields */
                 StringBuilder extraParams = new StringBuilder("");
                 
                 writer.WriteLine("		DatabaseManager dbManager = new DatabaseManager();");

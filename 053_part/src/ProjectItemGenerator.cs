@@ -21,7 +21,7 @@ public class ProjectItemGenerator: IProjectItemGenerator
    */
    public void generateCode(ProjectItemParams projectItem, string outputFilePath, SourceCutterProject project, SourceCutterApplication app)
    {
-       //Check Extisting file to Code Cutter UserCodeSections
+       //Check Existing file to Code Cutter UserCodeSections
        app.ExistingUserCodeSections = FileHelper.GetUserCodeSections(outputFilePath, projectItem.ProgrammingLanguage);	
 	
        //Writing file

@@ -22,7 +22,7 @@ namespace IxlaZo.Sql {
 
 		// STRING STUFF
 
-		// Get a string value from the given column of the SqlDataReader.
+		// Get a string value from the given column of the MySqlDataReader.
 		public static string GetStringFromDbCol(MySqlDataReader reader, string columnName) {
 			// GetOrdinal throws if the name is not in the result set, so a misspelled column fails
 			// here rather than returning null.
@@ -34,9 +34,9 @@ namespace IxlaZo.Sql {
 			} else return null;
 		}
 
-		// BYTES TUFF
+		// BYTES STUFF
 
-		// Get a byte[] from the given column of the SqlDataReader.
+		// Get a byte[] from the given column of the MySqlDataReader.
 		public static byte[] GetBytesFromDbCol(MySqlDataReader reader, string columnName) {
 			int colPos = reader.GetOrdinal(columnName);
 			if (!reader.IsDBNull(colPos)) {
@@ -54,7 +54,7 @@ namespace IxlaZo.Sql {
 
 		// OBJECT STUFF
 
-		// Get an object from the given column of the SqlDataReader.
+		// Get an object from the given column of the MySqlDataReader.
 		public static object GetObjectFromDbCol(MySqlDataReader reader, string columnName) {
 			int colPos = reader.GetOrdinal(columnName);
 			if (!reader.IsDBNull(colPos)) {
@@ -91,7 +91,7 @@ namespace IxlaZo.Sql {
 			else mySqlCommand.Parameters.Add(paramName, val);
 		}
 
-		// Get a Nullable int (Alt-Alt-N for ±) from the given column of the SqlDataReader.
+		// Get a Nullable int from the given column of the MySqlDataReader.
 		public static NullableInt GetNullableIntFromDbCol(MySqlDataReader reader, string columnName) {
 			int colPos = reader.GetOrdinal(columnName);
 			if (!reader.IsDBNull(colPos)) {
@@ -104,7 +104,7 @@ namespace IxlaZo.Sql {
 			} else return null;
 		}
 
-		// Add a Nullable int (Alt-Alt-N for ±) to the specified command
+		// Add a Nullable int to the specified command
 		public static void AddNullableIntToCommand(MySqlCommand mySqlCommand, string paramName, NullableInt val) {
 			if (val == null) mySqlCommand.Parameters.Add(paramName, DBNull.Value);
 			else mySqlCommand.Parameters.Add(paramName, val.Value);
@@ -145,7 +145,7 @@ namespace IxlaZo.Sql {
 			else mySqlCommand.Parameters.Add(paramName, val.Value);
 		}
 
-		// Get an int from the given column of the SqlDataReader.
+		// Get an int from the given column of the MySqlDataReader.
 		public static int GetIntegerFromDbCol(MySqlDataReader reader, string columnName) {
 			int colPos = reader.GetOrdinal(columnName);
 			// There is no null check here. A NULL in the column makes this throw instead of
@@ -453,7 +453,7 @@ namespace IxlaZo.Sql {
 			else mySqlCommand.Parameters.Add(paramName, val);
 		}
 
-		// Get a double from the given column of the SqlDataReader.
+		// Get a double from the given column of the MySqlDataReader.
 		public static double GetDoubleFromDbCol(MySqlDataReader reader, string columnName) {
 			int colPos = reader.GetOrdinal(columnName);
 			return reader.GetDouble(colPos);

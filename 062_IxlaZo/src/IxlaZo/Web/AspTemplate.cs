@@ -15,7 +15,7 @@ namespace IxlaZo.Web
 	/// <summary>
 	/// This page is used as the base template for all pages on a given application.  The base template
 	/// is responsible for rendering the custom user controls.  By default the base template includes
-	/// a precontnet user control, postcontent user control.  
+	/// a precontent user control, postcontent user control.  
 	/// 
 	/// Look in the project web config AppSettings for customizations of the pre, post template. 
 	/// 
