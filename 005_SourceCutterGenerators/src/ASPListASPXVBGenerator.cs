@@ -330,33 +330,20 @@ namespace SourceCutter.Generators
 					//Convert to the appropriate type
 					outputStream.Write(DotNetHelper.getTypeFromString(filterColumn.LanguageDataType, "Request.Params[" + NameHelper.convertCodeNameToConstantName(filterColumn.CodeVariableName) + "_PARAM]"));
 					outputStream.WriteLine(");");
+				}
+				if (asp.IncludeSearch || asp.ListFilter != null)
+				{
 					outputStream.WriteLine("				}");
 					outputStream.WriteLine("				else");
 					outputStream.WriteLine("				{");
-					outputStream.Write("					");
-					outputStream.Write(COLLECTION_INSTANCE_VARIABLE_NAME);
-					outputStream.Write(" = ");
-					outputStream.Write(DAO_INSTANCE_VARIABLE_NAME);
-					outputStream.Write(".List");
-					outputStream.Write(CLASS_NAME_PLURAL);
-					outputStream.WriteLine("();");
 				}
-				else 
-				{
-					if (asp.IncludeSearch)
-					{
-						outputStream.WriteLine("				}");
-						outputStream.WriteLine("				else");
-						outputStream.WriteLine("				{");
-					}
-					outputStream.Write("					");
-					outputStream.Write(COLLECTION_INSTANCE_VARIABLE_NAME);
-					outputStream.Write(" = ");
-					outputStream.Write(DAO_INSTANCE_VARIABLE_NAME);
-					outputStream.Write(".List");
-					outputStream.Write(CLASS_NAME_PLURAL);
-					outputStream.WriteLine("();");
-				}
+				outputStream.Write("					");
+				outputStream.Write(COLLECTION_INSTANCE_VARIABLE_NAME);
+				outputStream.Write(" = ");
+				outputStream.Write(DAO_INSTANCE_VARIABLE_NAME);
+				outputStream.Write(".List");
+				outputStream.Write(CLASS_NAME_PLURAL);
+				outputStream.WriteLine("();");
 				// One closing brace closes whichever if or else branch was opened above. When
 				// there is neither search nor filter, no brace was opened.
 				if (asp.IncludeSearch || asp.ListFilter != null)

@@ -302,28 +302,17 @@ public class ASPListASPXVBGenerator : IAspUserInterfaceCodeGenerator
 				// type before it is passed to the DAO.
 				sw.Write(DotNetHelper.getTypeFromString(filterProperty.LanguageDataType, "Request.Params.Item("+NameHelper.convertCodeNameToConstantName(filterProperty.CodeVariableName) + "_PARAM)"));
 				sw.WriteLine(")");
-				sw.WriteLine("\t\t\t\tElse");
-				sw.Write("\t\t\t\t\t");
-				sw.Write(modelCollectionVariableName);
-				sw.Write(" = ");
-				sw.Write(daoVariableName);
-				sw.Write(".List");
-				sw.Write(model.ClassNamePlural);
-				sw.WriteLine("()");
 			}
-			else
-			{
-				// Else is written only when the search If opened a chain. Without search or
-				// filter, the full List call stands alone with no If around it.
-				if (asp.IncludeSearch) sw.WriteLine("\t\t\t\tElse");
-				sw.Write("\t\t\t\t\t");
-				sw.Write(modelCollectionVariableName);
-				sw.Write(" = ");
-				sw.Write(daoVariableName);
-				sw.Write(".List");
-				sw.Write(model.ClassNamePlural);
-				sw.WriteLine("()");
-			}
+			// Else is written only when the search or filter If opened a chain. Without search or
+			// filter, the full List call stands alone with no If around it.
+			if (asp.IncludeSearch || asp.ListFilter != null) sw.WriteLine("\t\t\t\tElse");
+			sw.Write("\t\t\t\t\t");
+			sw.Write(modelCollectionVariableName);
+			sw.Write(" = ");
+			sw.Write(daoVariableName);
+			sw.Write(".List");
+			sw.Write(model.ClassNamePlural);
+			sw.WriteLine("()");
 			// End If closes whichever If the search or filter branch opened.
 			if (asp.IncludeSearch || asp.ListFilter != null)
 			{

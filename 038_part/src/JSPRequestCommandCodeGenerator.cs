@@ -983,33 +983,20 @@ public class JSPRequestCommandCodeGenerator : IJspUserInterfaceCodeGenerator
                         NameHelper.convertCodeNameToConstantName(dateColumn.CodeVariableName) +
                         "_PARAM)"));
                 writer.WriteLine(");");
+            }
+            if (jsp.IncludeSearch || jsp.ListFilter != null)
+            {
                 writer.WriteLine("\t\t\t}");
                 writer.WriteLine("\t\t\telse");
                 writer.WriteLine("\t\t\t{");
-                writer.Write("\t\t\t\t");
-                writer.Write(model.CollectionClass.InstanceVariableName);
-                writer.Write(" = ");
-                writer.Write(daoInstanceVariableName);
-                writer.Write(".list");
-                writer.Write(model.ClassNamePlural);
-                writer.WriteLine("();");
             }
-            else
-            {
-                if (jsp.IncludeSearch)
-                {
-                    writer.WriteLine("\t\t\t}");
-                    writer.WriteLine("\t\t\telse");
-                    writer.WriteLine("\t\t\t{");
-                }
-                writer.Write("\t\t\t\t");
-                writer.Write(model.CollectionClass.InstanceVariableName);
-                writer.Write(" = ");
-                writer.Write(daoInstanceVariableName);
-                writer.Write(".list");
-                writer.Write(model.ClassNamePlural);
-                writer.WriteLine("();");                
-            }
+            writer.Write("\t\t\t\t");
+            writer.Write(model.CollectionClass.InstanceVariableName);
+            writer.Write(" = ");
+            writer.Write(daoInstanceVariableName);
+            writer.Write(".list");
+            writer.Write(model.ClassNamePlural);
+            writer.WriteLine("();");
 
             // This closes whichever block was opened above. Its condition must stay in step with
             // the search, list-filter and plain-list branches that open blocks.
