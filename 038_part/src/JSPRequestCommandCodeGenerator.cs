@@ -816,6 +816,11 @@ public class JSPRequestCommandCodeGenerator : IJspUserInterfaceCodeGenerator
             // Delete reads the key values before opening the database. The redirect happens after
             // the finally block, so the connection is closed before the response is sent.
             writer.WriteLine("\t\tthrows Exception {");
+            // Only a POST deletes: a followed link or an embedded request, such as one planted on
+            // another site, deletes nothing.
+            writer.WriteLine("\t\tif (!\"POST\".equals(request.getMethod())) {");
+            writer.WriteLine("\t\t\tthrow new Exception(\"Delete requires a POST request.\");");
+            writer.WriteLine("\t\t}");
             writer.WriteLine("\t\t");
             foreach (TableColumn col in model.Table.Columns)
             {

@@ -316,15 +316,16 @@ public class JSPListCodeGenerator : IJspUserInterfaceCodeGenerator
 
             if (jsp.IncludeDelete)
             {
-                sw.Write("				<td><a href='<c:out value=\"${delete");
+                // Delete posts a form, because the command deletes only on a POST request.
+                sw.Write("				<td><form method=\"post\" action='<c:out value=\"${delete");
                 sw.Write(model.ClassName);
                 sw.Write("Url}");
  		        sw.Write(primaryKeyParams);
                 sw.WriteLine("\"/>'");
 
                 // The confirmDelete function is written at the top of the page. Returning false
-                // from it cancels the navigation.
-                sw.WriteLine("                onClick='return confirmDelete();'>Delete</a></td>");
+                // from it cancels the submit.
+                sw.WriteLine("                onsubmit='return confirmDelete();'><input type=\"submit\" value=\"Delete\"/></form></td>");
             }
 
             sw.WriteLine("		        </tr>");

@@ -11,14 +11,16 @@ namespace Tests.Generators
 		[InlineData("038", "Product", ".java", "package Northwind.commands;", "public class ProductCommand implements RazorCommand {",
 			"public final static String CATEGORY_ID_PARAM = \"categoryID\";", "public final static int ITEMS_PER_PAGE = 20;",
 			"product.setUnitPrice(RequestHelper.getBigDecimalParameter(request, UNIT_PRICE_PARAM));",
-			"else if (RequestHelper.getStringParameter(request, CATEGORY_ID_PARAM) != null)", "productCollection = productDao.listProductsForCategoryID(")]
+			"else if (RequestHelper.getStringParameter(request, CATEGORY_ID_PARAM) != null)", "productCollection = productDao.listProductsForCategoryID(",
+			"if (!\"POST\".equals(request.getMethod())) {")]
 		[InlineData("054", "Order_Detail", ".jsp", "<jsp:useBean id=\"orderDetail\" class=\"Northwind.Models.OrderDetail\" scope=\"request\"/>",
 			"<input type=\"hidden\" name=\"functionalArea\" value=\"orderDetailArea\">",
 			"<input type=\"hidden\" name=\"lineNoOriginal\" value=\"<c:out value=\"${requestScope.lineNoOriginal}\"/>\">",
 			"<razor:text beanName=\"orderDetail\" property=\"lineNo\"", "maxLength=\"10\" size=\"10\" />")]
 		[InlineData("056", "Product", ".jsp", "<c:forEach var=\"product\" items=\"${productCollection}\" varStatus=\"rowInfo\">",
 			"<razor:lookup beanName=\"product\" property=\"categoryID\"", "items=\"categoryCollectionMap\" ", "&sort=unitPrice&sortDirection=1",
-			"<td><a href='<c:out value=\"${editProductUrl}&productID=${product.productID}\"/>'>Edit</a></td>", "recordsPerPage=\"20\"")]
+			"<td><a href='<c:out value=\"${editProductUrl}&productID=${product.productID}\"/>'>Edit</a></td>", "recordsPerPage=\"20\"",
+			"<td><form method=\"post\" action='<c:out value=\"${deleteProductUrl}&productID=${product.productID}\"/>'")]
 		[InlineData("058", "Product", ".jsp", "<jsp:useBean id=\"productSearch\" class=\"Northwind.Models.ProductSearch\" scope=\"request\"/>",
 			"<razor:text beanName=\"productSearch\" property=\"productName\"", "blankText=\"(any)\"", "!property=\"discontinued\"")]
 		[InlineData("059", "Product", ".jsp", "<td class=\"viewValue\"><c:out value=\"${product.productName}\"/></td>",
