@@ -104,8 +104,8 @@ public class ModelCodeGenerator : IModelCodeGenerator
                 file.WriteLine("Data();");
 
                 file.WriteLine("			String[] paramValues;");
-                // A key value that itself contains '_' splits into extra parts and shifts every
-                // later key column onto the wrong value.
+                // A String key value comes escaped by CombinedKey, so a '_' in it does not split
+                // it; it is unescaped below.
                 file.WriteLine("			paramValues= combinedKey.Split(KEY_DELIMITER);");
                 file.WriteLine("");
 
@@ -121,7 +121,9 @@ public class ModelCodeGenerator : IModelCodeGenerator
                         file.Write(dataField.CodeVariableName);
                         file.Write(" = ");						
                         //Grab the various data types using a string
-                        file.Write(DotNetHelper.getTypeFromString(dataField.LanguageDataType, "paramValues[" + keyNum++ + "]"));					
+                        string paramValue = "paramValues[" + keyNum++ + "]";
+                        file.Write(DotNetHelper.getTypeFromString(dataField.LanguageDataType, dataField.LanguageDataType == "String"
+                            ? paramValue + ".Replace(\"~1\", KEY_DELIMITER.ToString()).Replace(\"~0\", \"~\")" : paramValue));
                         file.WriteLine(";");
                     }
                 }
@@ -169,17 +171,21 @@ public class ModelCodeGenerator : IModelCodeGenerator
                 {
                     if (dataField.IsPrimaryKeyField)
                     {
+                        // A String value is escaped, "~" as "~0" and the delimiter as "~1", so
+                        // that a delimiter in it does not split it.
+                        string toKeyText = dataField.LanguageDataType == "String"
+                            ? ".Replace(\"~\", \"~0\").Replace(KEY_DELIMITER.ToString(), \"~1\")" : ".ToString()";
                         if (firstPass)
                         {
                             // The first key column gets no delimiter, so for two key columns 5 and
                             // 7 the generated getter returns "5_7", which the combinedKey
                             // constructor splits back into 5 and 7.
-                            returnString.Append("" + "this." + model.InstanceVariableName + "Data." + dataField.CodeVariableName + ".ToString()");
+                            returnString.Append("" + "this." + model.InstanceVariableName + "Data." + dataField.CodeVariableName + toKeyText);
                             firstPass = false;
                         }
                         else
                         {
-                            returnString.Append(" + KEY_DELIMITER + " + "this." + model.InstanceVariableName + "Data." + dataField.CodeVariableName + ".ToString()");
+                            returnString.Append(" + KEY_DELIMITER + " + "this." + model.InstanceVariableName + "Data." + dataField.CodeVariableName + toKeyText);
                         }
                     }
                 }

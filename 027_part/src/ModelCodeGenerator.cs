@@ -77,7 +77,9 @@ public class ModelCodeGenerator : IModelCodeGenerator
                         // is indexed, and a part that does not convert fails in CType.
                         writer.Write(" = CType(params(");
                         writer.Write(pkParamIndex++);
-                        writer.Write("), ");
+                        // CombinedKey escapes a String part, so a "_" in it does not split it;
+                        // it is unescaped here.
+                        writer.Write(column.LanguageDataType == "String" ? ").Replace(\"~1\", KEY_DELIMITER).Replace(\"~0\", \"~\"), " : "), ");
                         writer.Write(column.LanguageDataType);
                         writer.WriteLine(")");
                     }
@@ -121,14 +123,18 @@ public class ModelCodeGenerator : IModelCodeGenerator
                 {
                     if (column.IsPrimaryKeyField)
                     {
+                        // A String part is escaped, "~" as "~0" and the delimiter as "~1", so
+                        // that a delimiter in it does not split it.
+                        string toKeyText = column.LanguageDataType == "String"
+                            ? ".Replace(\"~\", \"~0\").Replace(KEY_DELIMITER, \"~1\")" : ".ToString()";
                         if (first)
                         {
-                            key.Append("_" + column.CodeVariableName + ".ToString()");
+                            key.Append("_" + column.CodeVariableName + toKeyText);
                             first = false;
                         }
                         else
                         {
-                            key.Append(" & KEY_DELIMITER & _" + column.CodeVariableName + ".ToString()");
+                            key.Append(" & KEY_DELIMITER & _" + column.CodeVariableName + toKeyText);
                         }
                     }
                 }

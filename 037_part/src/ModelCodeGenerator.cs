@@ -90,11 +90,13 @@ public class ModelCodeGenerator : SourceCutter.Generators.IModelCodeGenerator
 			file.Write("	public ");
 			file.Write(model.ClassName);
 			file.WriteLine("(String combinedKey) {");
-			file.WriteLine("		StringTokenizer tokenizer = new StringTokenizer(combinedKey, KEY_DELIMITER, false);");
+			// split with a negative limit keeps empty values, which StringTokenizer would skip.
+			file.WriteLine("		String[] keyValues = combinedKey.split(KEY_DELIMITER, -1);");
 			file.WriteLine("");
 		
-			// Tokens are read in column order of key fields, so this loop must walk columns in the
+			// Values are read in column order of key fields, so this loop must walk columns in the
 			// same order as getCombinedKey builds them.
+			int keyIndex = 0;
 			foreach (TableColumn col in model.Table.Columns)
 			{
 				if (col.IsPrimaryKeyField)
@@ -102,9 +104,11 @@ public class ModelCodeGenerator : SourceCutter.Generators.IModelCodeGenerator
 					file.Write("		");
 					file.Write(col.CodeVariableName);
 					file.Write(" = ");
-					// Each token is converted to the field's Java type; a key value containing the
-					// delimiter would split into extra tokens and shift later fields.
-					file.Write(JavaHelper.GetTypeFromString(col.LanguageDataType, "tokenizer.nextToken()"));
+					// Each value is converted to the field's Java type. A String value is unescaped:
+					// getCombinedKey writes its "~" as "~0" and its delimiter as "~1".
+					string keyValue = "keyValues[" + keyIndex++ + "]";
+					file.Write(JavaHelper.GetTypeFromString(col.LanguageDataType, col.LanguageDataType == "String"
+						? keyValue + ".replace(\"~1\", KEY_DELIMITER).replace(\"~0\", \"~\")" : keyValue));
 					file.WriteLine(";");
 				}
 			}
@@ -178,17 +182,21 @@ public class ModelCodeGenerator : SourceCutter.Generators.IModelCodeGenerator
 			{
 				if (col.IsPrimaryKeyField)
 				{
+					// A String value is escaped, "~" as "~0" and the delimiter as "~1", so that a
+					// delimiter in it does not split it.
+					string keyValue = col.LanguageDataType == "String"
+						? col.CodeVariableName + ".replace(\"~\", \"~0\").replace(KEY_DELIMITER, \"~1\")" : col.CodeVariableName;
 					if (firstField)
 					{
-						colNames.Append(col.CodeVariableName);
+						colNames.Append(keyValue);
 						firstField = false;
 					}
 					else
 					{
 						// Joins key fields with the delimiter in column order, e.g. id 5 and code
-						// "A" give "5_A"; this order must match the parsing constructor.
+						// "A_B" give "5_A~1B"; this order must match the parsing constructor.
 						colNames.Append(" + KEY_DELIMITER + ");
-						colNames.Append(col.CodeVariableName);
+						colNames.Append(keyValue);
 					}
 				}
 			}

@@ -80,6 +80,20 @@ namespace SourceCutter.Generators
 					sw.Write("(tokens[");
 					sw.Write(tokenIndex++);
 					sw.WriteLine("]);");
+					// getValuesString escapes a String value, so a delimiter in it does not split
+					// it; it is unescaped here.
+					if(col.SearchLanguageDataType == "String")
+					{
+						sw.Write("\t\tif (");
+						sw.Write(col.CodeVariableName);
+						sw.WriteLine(" != null) {");
+						sw.Write("\t\t\t");
+						sw.Write(col.CodeVariableName);
+						sw.Write(" = ");
+						sw.Write(col.CodeVariableName);
+						sw.WriteLine(".replace(\"~1\", VALUE_DELIMITER).replace(\"~0\", \"~\");");
+						sw.WriteLine("\t\t}");
+					}
 				}
 			}
 			sw.WriteLine("\t}");
@@ -152,6 +166,12 @@ namespace SourceCutter.Generators
 					}
 					sw.Write("\t\t\tvalues.append(");
 					sw.Write(col.CodeVariableName);
+					// A String value is escaped, "~" as "~0" and the delimiter as "~1", so that a
+					// delimiter in it does not split it.
+					if(col.SearchLanguageDataType == "String")
+					{
+						sw.Write(".replace(\"~\", \"~0\").replace(VALUE_DELIMITER, \"~1\")");
+					}
 					sw.WriteLine(");");
 					if(nullable)
 					{

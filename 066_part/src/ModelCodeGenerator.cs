@@ -96,9 +96,9 @@ public class ModelCodeGenerator : IModelCodeGenerator
 				sw.Write(model.ClassName);
 				sw.WriteLine("Values");
 				sw.WriteLine("\t\t\tDim params() As String");
-				// The generated constructor splits on the same delimiter CombinedKey joins with,
-				// so a key part whose text contains "_" shifts every later part and breaks the
-				// round trip.
+				// The generated constructor splits on the same delimiter CombinedKey joins with.
+				// CombinedKey escapes a String part, so a "_" in it does not split it; it is
+				// unescaped below.
 				sw.WriteLine("\t\t\tparams = Strings.Split(combinedKey, KEY_DELIMITER)");
 				sw.WriteLine("");
 	
@@ -116,7 +116,7 @@ public class ModelCodeGenerator : IModelCodeGenerator
 						sw.Write(column.CodeVariableName);
 						sw.Write(" = CType(params(");
 						sw.Write(pos++);
-						sw.Write("), ");
+						sw.Write(column.LanguageDataType == "String" ? ").Replace(\"~1\", KEY_DELIMITER).Replace(\"~0\", \"~\"), " : "), ");
 						sw.Write(column.LanguageDataType);
 						sw.WriteLine(")");
 					}
@@ -165,14 +165,18 @@ public class ModelCodeGenerator : IModelCodeGenerator
 				{
 					if(column.IsPrimaryKeyField)
 					{
+						// A String part is escaped, "~" as "~0" and the delimiter as "~1", so that
+						// a delimiter in it does not split it.
+						string toKeyText = column.LanguageDataType == "String"
+							? ".Replace(\"~\", \"~0\").Replace(KEY_DELIMITER, \"~1\")" : ".ToString()";
 						if(first)
 						{
-							sb.Append("Me." + model.InstanceVariableName + "Data." + column.CodeVariableName + ".ToString()");
+							sb.Append("Me." + model.InstanceVariableName + "Data." + column.CodeVariableName + toKeyText);
 							first = false;
 						}
 						else
 						{
-							sb.Append(" & KEY_DELIMITER & Me." + model.InstanceVariableName + "Data." + column.CodeVariableName + ".ToString()");
+							sb.Append(" & KEY_DELIMITER & Me." + model.InstanceVariableName + "Data." + column.CodeVariableName + toKeyText);
 						}
 					}
 				}

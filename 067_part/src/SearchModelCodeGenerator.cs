@@ -81,7 +81,11 @@ public class SearchModelCodeGenerator : IModelCodeGenerator
 					outFile.Write("			_");
 					outFile.Write(col.CodeVariableName);
 					outFile.Write(" = ");
-					outFile.WriteLine(DotNetHelper.getTypeFromString(col.SearchLanguageDataType, "params(" + (valueIndex++) + ")"));
+					// ValuesString escapes a String value, so a delimiter in it does not split it.
+					// It is unescaped by Replace, which returns Nothing for an empty value.
+					string param = "params(" + (valueIndex++) + ")";
+					outFile.WriteLine(DotNetHelper.getTypeFromString(col.SearchLanguageDataType, col.SearchLanguageDataType == "String"
+						? "Replace(Replace(" + param + ", \"~1\", VALUE_DELIMITER), \"~0\", \"~\")" : param));
 				}
 			}
 
@@ -161,7 +165,10 @@ public class SearchModelCodeGenerator : IModelCodeGenerator
 					}
 
 					outFile.Write("					values.Append(");
-					outFile.Write("_" + col.CodeVariableName + ".ToString()");
+					// A String value is escaped, "~" as "~0" and the delimiter as "~1", so that a
+					// delimiter in it does not split it.
+					outFile.Write("_" + col.CodeVariableName + (searchLanguageDataType == "String"
+						? ".Replace(\"~\", \"~0\").Replace(VALUE_DELIMITER, \"~1\")" : ".ToString()"));
 
 					outFile.WriteLine(")");
 
