@@ -445,8 +445,9 @@ public class ASPViewDetailASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerat
                         if (column.Lookup != null)
                         {
                             // A single-field key can be passed straight from the property. A
-                            // composite key goes through an instance of the lookup model, and its
-                            // key fields are then passed as separate arguments.
+                            // composite key goes through an instance of the lookup model, built
+                            // from the column's value as its combined key, and its key fields are
+                            // then passed as separate arguments.
                             if (column.Lookup.Model.Table.IsSingleFieldKey)
                             {
                                 outFile.Write("lbl");
@@ -470,7 +471,11 @@ public class ASPViewDetailASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerat
                                 outFile.Write(column.Lookup.Model.InstanceVariableName);
                                 outFile.Write(" = new ");
                                 outFile.Write(column.Lookup.Model.ClassName);
-                                outFile.WriteLine("(combinedKey);");
+                                outFile.Write("(");
+                                outFile.Write(modelInstanceVariableName);
+                                outFile.Write(".");
+                                outFile.Write(column.CodePropertyName);
+                                outFile.WriteLine(".ToString());");
                                 outFile.Write("\t\t\t\t\t");
                                 outFile.Write("lbl");
                                 outFile.Write(column.CodePropertyName);

@@ -345,8 +345,8 @@ public class ASPViewDetailASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerat
                 {
                     ClassDefinition lookupModel = (ClassDefinition)column.Lookup.Model;
                     // A single-field key is passed straight to the lookup function; a multi-field
-                    // key is first wrapped in a lookup model instance built from combinedKey, and
-                    // its key properties are passed as arguments.
+                    // key is first wrapped in a lookup model instance built from the column's
+                    // value as its combined key, and its key properties are passed as arguments.
                     if (column.Lookup.Model.Table.IsSingleFieldKey)
                     {
                         writer.Write("\t\t\t\t\tlbl");
@@ -367,7 +367,9 @@ public class ASPViewDetailASPXCodeBehindGenerator : IAspUserInterfaceCodeGenerat
                         writer.Write(lookupModel.InstanceVariableName);
                         writer.Write(" As New ");
                         writer.Write(lookupModel.ClassName);
-                        writer.WriteLine("(combinedKey)");
+                        writer.Write("(" + (isNullable && dataType != "String" ? "" : "CStr(") + modelVariable);
+                        writer.Write(".");
+                        writer.WriteLine(column.CodePropertyName + (isNullable && dataType != "String" ? ".ToString())" : "))"));
                         writer.Write("\t\t\t\t\tlbl");
                         writer.Write(column.CodePropertyName);
                         writer.Write("Value.Text = Server.HtmlEncode(Get");

@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 namespace Tests.Generators
@@ -98,6 +99,25 @@ namespace Tests.Generators
 		public void WritesFile(string folder, string item, string extension, params string[] lines)
 		{
 			GeneratorHarness.AssertWrites(folder, item, extension, lines);
+		}
+
+		[Theory]
+		[InlineData("017", ".cs", "OrderDetail orderDetail = new OrderDetail(product.OrderLine.ToString());")]
+		[InlineData("018", ".vb", "Dim orderDetail As New OrderDetail(CStr(product.OrderLine))")]
+		public void ViewBuildsCompositeKeyLookupFromColumnValue(string folder, string extension, string line)
+		{
+			// Product's OrderLine holds the combined key of Order_Detail.
+			string project = Path.GetTempFileName();
+			File.WriteAllText(project, File.ReadAllText(GeneratorHarness.Sample).Replace("<Column Name=\"UnitPrice\"",
+				"<Column Name=\"OrderLine\" DbType=\"string\" IsNullable=\"true\" Lookup=\"Order_Detail\" LookupTextField=\"Quantity\" /><Column Name=\"UnitPrice\""));
+			try
+			{
+				Assert.Contains(line, GeneratorHarness.Generate(folder, "Product", extension, project));
+			}
+			finally
+			{
+				File.Delete(project);
+			}
 		}
 	}
 }
